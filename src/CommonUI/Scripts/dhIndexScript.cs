@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class dhIndexScript : MonoBehaviour {
+	
+	public int Index = -1;
+	
+}

@@ -4,6 +4,10 @@ using System;
 
 public class Nullable
 {
+    public static implicit operator bool( Nullable o )
+    {
+        return o != null;
+    }
 }
 
 public class Size2D : Nullable

@@ -49,7 +49,7 @@ public class AnalyticsData : Nullable
     {
         get
         {
-            if (Type == AnalyticsDateType.Single)
+            if (Type == AnalyticsDateType.One)
                 return 0 >= Count;
 
             if (Type == AnalyticsDateType.Daily)

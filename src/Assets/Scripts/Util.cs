@@ -1036,7 +1036,7 @@ public class Util
 		}
 	}
 
-	public static T CreateObject<T>(Transform parent, GameObject item, List<T> list) where T : class
+	public static T CreateObject<T>(Transform parent, GameObject item, List<T> list = null) where T : class
 	{
 		if(parent && item)
 		{

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using LitJson;
 using UnityEngine;
 
 public class AchievementTable : Lorneren.DataTable {

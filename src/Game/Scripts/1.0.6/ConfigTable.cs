@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Lorneren;
-using SWS;
 
 public class ConfigTable : DataTableSingle
 {   

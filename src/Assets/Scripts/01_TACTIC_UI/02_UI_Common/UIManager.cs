@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class UIManager : UI_Singleton<UIManager>
+{
+    public Transform uiParent;
+    public UIRoot uiRoot;
+}

@@ -1,0 +1,101 @@
+using System;
+using System.Collections;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class DataTests : GameTest
+{
+    [Fact]
+    public void EveryTableLoadsRowsFromItsDataFile()
+    {
+        var tables = typeof(CarTable).Assembly.GetTypes()
+            .Where(t => !t.IsAbstract && (t.IsSubclassOf(typeof(Lorneren.DataTable)) || t.IsSubclassOf(typeof(Lorneren.DataTableSingle))))
+            .ToList();
+        Assert.NotEmpty(tables);
+        foreach (Type type in tables)
+        {
+            type.GetMethod("loadDatas").Invoke(Activator.CreateInstance(type), null);
+            PropertyInfo datas = type.GetProperty("Datas", BindingFlags.Public | BindingFlags.Static);
+            if (datas != null)
+                Assert.True(((IList)datas.GetValue(null)).Count > 0, type.Name);
+        }
+        Assert.Equal(ConfigTable.MergeRareCarIds.Length, ConfigTable.MergeRareCarRates.Length);
+        Assert.All(CarTable.Datas.Where(c => c.TeamID > 0), c => Assert.NotNull(TeamTable.GetData(c.TeamID)));
+    }
+
+    [Fact]
+    public void MergeRareCarDrawUsesTheFirstListOnceThenTheNormalList()
+    {
+        new ConfigTable().loadDatas();
+        int first = ConfigTable.GetMergeRareCarID();
+        Assert.Contains(first, ConfigTable.FirstMergeRareCarIds);
+        Assert.Equal(1, PlayerPrefs.GetInt(Config.SAVE_FIRST_CAR_MERGE_KEY, 0));
+        for (int i = 0; i < 20; i++)
+            Assert.Contains(ConfigTable.GetMergeRareCarID(), ConfigTable.MergeRareCarIds);
+    }
+
+    [Fact]
+    public void PurchaseIncrementFollowsThePriceRanges()
+    {
+        new ConfigTable().loadDatas();
+        int[] ranges = ConfigTable.PurchaseCarPriceRanges;
+        Assert.Equal(ConfigTable.PurchaseCarIncrementPrices[0], ConfigTable.GetPurchaseCarIncrementPrice(ranges[0]));
+        Assert.Equal(ConfigTable.PurchaseCarIncrementPrices[ranges.Length - 2], ConfigTable.GetPurchaseCarIncrementPrice(ranges[ranges.Length - 1] - 1));
+        Assert.Equal(0, ConfigTable.GetPurchaseCarIncrementPrice(ranges[ranges.Length - 1]));
+    }
+
+    [Fact]
+    public void RareCarFlowFollowsEachRareCarsNextIdChain()
+    {
+        new CarTable().loadDatas();
+        var flow = CarTable.GetRareCarFlow();
+        Assert.NotEmpty(flow);
+        foreach (var pair in flow)
+        {
+            Assert.Equal(pair.Key, pair.Value[0]);
+            for (int i = 1; i < pair.Value.Count; i++)
+                Assert.Equal(CarTable.GetData(pair.Value[i - 1]).NextID, pair.Value[i]);
+            Assert.Null(CarTable.GetData(CarTable.GetData(pair.Value.Last()).NextID));
+        }
+    }
+
+    [Fact]
+    public void TimeAttackGradeIsTheBestGoalTimeBeaten()
+    {
+        new TimeAttackLeagueTable().loadDatas();
+        TimeAttackLeagueData league = TimeAttackLeagueTable.Datas[0];
+        float[] goals = league.GoalTimes;
+        Assert.Equal(-1, league.CheckSuccessGrade(goals.Max() + 1f));
+        Assert.Equal(goals.Length - 1, league.CheckSuccessGrade(goals.Min()));
+        Assert.Equal(0, league.CheckSuccessGrade(goals[0]));
+    }
+
+    [Fact]
+    public void LangPackReadsTheColumnOfTheChosenLanguage()
+    {
+        LangPack.LoadLocalTable("Langs");
+        Assert.Equal(LangPack.LangType.ENG, LangPack.langType);
+        string english = LangPack.Get("AlertWarningLackGold");
+        LangPack.ChangeLangType(LangPack.LangType.KOR);
+        string korean = LangPack.Get("AlertWarningLackGold");
+        Assert.NotEqual("AlertWarningLackGold", english);
+        Assert.NotEqual(english, korean);
+        Assert.Equal((int)LangPack.LangType.KOR, PlayerPrefs.GetInt("LangType"));
+    }
+
+    [Fact]
+    public void SecureVarKeepsTheValueItWasGiven()
+    {
+        var gold = new CytaVan.CSecureVar<long>(5000);
+        Assert.Equal(5000, gold.Get());
+        for (long v = 1; v < 100; v += 7)
+        {
+            gold.Set(gold.Get() + v);
+        }
+        Assert.Equal(5000 + Enumerable.Range(0, 15).Sum(i => 1 + 7 * i), gold.Get());
+        var rate = new CytaVan.CSecureVar<float>(1.5f);
+        Assert.Equal(1.5f, rate.Get());
+    }
+}

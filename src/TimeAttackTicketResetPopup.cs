@@ -63,8 +63,7 @@ public class TimeAttackTicketResetPopup : PopupUI
                               {
                                   this.Refresh();
                               });
-                          },
-                          fade: true);
+                          });
             }
         }        
     }

@@ -283,7 +283,7 @@ public class TrackPopup : PopupUI
         {            
             if (Wealth.Instance.UseDiamond(ConfigTable.TrackSlotPrice))
             {
-                DH_Singleton<TrackManager>.Instance.AddTrackSlot(this.m_selectTrack.Data.id);
+                DH_Singleton<TrackManager>.Instance.AddTrackSlot(this.m_selectTrack.Data.id, false);
                 this.updateTrackSlot();
                 if (this.m_trackSlotEffectSpine)
                 {
@@ -303,8 +303,7 @@ public class TrackPopup : PopupUI
                               {
                                   this.Refresh();
                               });
-                          },
-                          fade: true);
+                          });
             }
         }
     }
@@ -340,8 +339,7 @@ public class TrackPopup : PopupUI
                                   {
                                       this.Refresh();
                                   });
-                              },
-                              fade: true);
+                              });
                 }
             }
         }        
@@ -377,8 +375,7 @@ public class TrackPopup : PopupUI
                                   {
                                       this.Refresh();
                                   });
-                              },
-                              fade: true);
+                              });
                 }
             }
         }
@@ -404,7 +401,7 @@ public class TrackPopup : PopupUI
 
     public void onClickTrackResistance()
     {
-        if (this.m_selectTrack && this.m_selectTrack.Data.Elemental != ElementalType.None && this.m_trackResistanceContentObject)
+        if (this.m_selectTrack && this.m_selectTrack.Data.Elemental != Elemental.None && this.m_trackResistanceContentObject)
         {
             this.m_trackResistanceContentObject.SetActive(!this.m_trackResistanceContentObject.activeSelf);
         }

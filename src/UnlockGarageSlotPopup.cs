@@ -80,8 +80,7 @@ public class UnlockGarageSlotPopup : PopupUI
                                   {
                                       this.Refresh();
                                   });
-                              },
-                              fade: true);
+                              });
 
                     return;
                 }
@@ -98,8 +97,7 @@ public class UnlockGarageSlotPopup : PopupUI
                                   {
                                       this.Refresh();
                                   });
-                              },
-                              fade: true);
+                              });
 
                     return;
                 }

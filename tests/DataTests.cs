@@ -13,7 +13,7 @@ public class DataTests : GameTest
         var tables = typeof(CarTable).Assembly.GetTypes()
             .Where(t => !t.IsAbstract && (t.IsSubclassOf(typeof(Lorneren.DataTable)) || t.IsSubclassOf(typeof(Lorneren.DataTableSingle))))
             .ToList();
-        Assert.NotEmpty(tables);
+        Assert.Equal(24, tables.Count);
         foreach (Type type in tables)
         {
             type.GetMethod("loadDatas").Invoke(Activator.CreateInstance(type), null);

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class UpgradeSlot : TriggerSpot 
+public class UpgradeSlot : DragSpot 
 {
 	public int SlotIndex;
 	public GameObject m_lockObject;

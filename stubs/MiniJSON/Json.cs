@@ -88,7 +88,8 @@ namespace MiniJSON
             }
             else if (value is float) sb.Append(((float)value).ToString("R", CultureInfo.InvariantCulture));
             else if (value is double || value is decimal) sb.Append(Convert.ToDouble(value).ToString("R", CultureInfo.InvariantCulture));
-            else if (value is IConvertible) sb.Append(Convert.ToString(value, CultureInfo.InvariantCulture));
+            else if (value is int || value is long || value is short || value is byte || value is sbyte || value is uint || value is ulong || value is ushort)
+                sb.Append(Convert.ToString(value, CultureInfo.InvariantCulture));
             else Write(sb, value.ToString());
         }
     }

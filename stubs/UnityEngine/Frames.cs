@@ -51,7 +51,7 @@ namespace UnityEngine
         public static event Action BeforeFrame;
         public static bool InFrame => inFrame;
 
-        /// <summary>Runs one frame: time, Start, FixedUpdate, Update, coroutines, Invoke, LateUpdate, end-of-frame coroutines, destroys.</summary>
+        /// <summary>Runs one frame: time, a scene load asked for since the last frame, Start, FixedUpdate, Update, coroutines, Invoke, LateUpdate, end-of-frame coroutines, 2D trigger messages, destroys.</summary>
         public static void Step(float dt = 1f / 30f)
         {
             if (inFrame) throw new InvalidOperationException("Frames.Step called from inside a frame");
@@ -64,6 +64,7 @@ namespace UnityEngine
                 Time.dt = dt * Time.timeScale;
                 Time.now += Time.dt;
                 Time.unscaledNow += dt;
+                SceneManagement.SceneManager.LoadPendingScene();
 
                 var starting = startQueue.ToArray();
                 startQueue.Clear();
@@ -89,6 +90,7 @@ namespace UnityEngine
                 RunInvokes();
                 Tick(2);
                 RunCoroutines(true);
+                Collider2D.SendTriggers();
                 RunDestroys();
                 Input.EndFrame();
                 sceneObjects.RemoveAll(g => g.destroyed || g.isAsset);
@@ -137,6 +139,8 @@ namespace UnityEngine
             Application.OpenedURLs.Clear();
             Resources.UnloadUnusedAssets();
             Input.Reset();
+            SceneManagement.SceneManager.Reset();
+            Collider2D.ResetTriggers();
         }
 
         static GameObject[] Roots() => sceneObjects.Where(g => !g.destroyed && g.transform.parentT is null).ToArray();

@@ -36,7 +36,7 @@ public class AnalyticsManager : DH_Singleton<AnalyticsManager>
         return !m_datas.TryGetValue( key, out data ) || data.isValid;
     }
 
-    public void Set( AnalyticsDateType type, string key, Dictionary<string, object> param = null )
+    public void Set( AnalyticsDateType type, string key, string value = null )
     {
         AnalyticsData data;
         if ( !m_datas.TryGetValue( key, out data ) )
@@ -46,6 +46,6 @@ public class AnalyticsManager : DH_Singleton<AnalyticsManager>
         }
         data.Set();
         saveAnalyticsData();
-        Debug.Log( string.Format( "[Analytics] {0} {1}", key, param == null ? string.Empty : Json.Serialize( param ) ) );
+        Debug.Log( string.Format( "[Analytics] {0} {1}", key, value ) );
     }
 }

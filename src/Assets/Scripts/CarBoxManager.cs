@@ -82,7 +82,7 @@ public class CarBoxManager : DH_Singleton<CarBoxManager>
                 return true;
             }
         }
-        if (carBoxData && carBoxData.BoxType != CarBoxType.None)
+        if (carBoxData && carBoxData.BoxType != BoxType.None)
         {
             DH_Singleton<StorageManager>.Instance.EnqueueStorageData(new StorageData(StorageType.CarBox, null, newCarBox));
         }

@@ -7,7 +7,7 @@ public class GachaResultPopupData : PopupData {
 	public Car car;
 	public bool isBlue = true;
 
-	public GachaResultPopupData (Car car, bool isBlue) {
+	public GachaResultPopupData (Car car, bool isBlue = true) {
 		this.car = car;
 		this.isBlue = isBlue;
 	}

@@ -250,7 +250,7 @@ public class GarageUI : UI_Singleton<GarageUI>
 		}
 	}
 
-	public Car MergeCar(CarSlot slot1, CarSlot car2, bool isAuto)
+	public Car MergeCar(CarSlot slot1, CarSlot car2, bool isAuto = false)
 	{
 		if (PlayerPrefs.GetInt (Config.SAVE_FIRST_MERGE_NIGHTMARE_CAR_KEY, 0) == 0
 			&& slot1.car.Data.TeamID == Config.CONST_NIGHTMARE_TEAM_ID && car2.car.Data.TeamID == Config.CONST_NIGHTMARE_TEAM_ID) {

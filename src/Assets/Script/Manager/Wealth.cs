@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using LORDELIX;
 using MiniJSON;
 using Random = UnityEngine.Random;
 
@@ -541,7 +540,7 @@ public class Wealth
 		PlayerPrefs.SetString(Config.SAVE_USE_PVP_TICKET_TIME_KEY, m_lastUsePvpTicketTime.ToString());
 	}
 
-	public bool UsePvpTicket(int v)
+	public bool UsePvpTicket(int v = 1)
 	{
 		RefreshPvpTicket();
 		if (PvpTicket >= v)

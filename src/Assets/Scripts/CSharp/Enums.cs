@@ -53,7 +53,7 @@ public enum TrackEffectType
 
 public enum TrackBuffType { None }
 
-public enum Elemental { Neutal, Earth, Ice }
+public enum Elemental { None, Neutal, Earth, Ice }
 
 public enum BoxType { Normal, Rare, None }
 

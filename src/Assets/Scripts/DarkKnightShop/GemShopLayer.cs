@@ -1,7 +1,3 @@
-using TDataUtil;
-using SimpleJSON;
-using DHTable;
-using BundleDownload;
 
 public class GemShopLayer : ShopLayer 
 {

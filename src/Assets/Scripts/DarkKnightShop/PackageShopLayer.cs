@@ -1,11 +1,5 @@
-using TDataUtil;
 using System.Collections.Generic;
 using UnityEngine;
-using SimpleJSON;
-using DHTable;
-using BundleDownload;
-using DarkTonic.MasterAudio;
-using CodeStage.AntiCheat.ObscuredTypes;
 using Firebase.Analytics;
 
 public class PackageShopLayer : ShopLayer 

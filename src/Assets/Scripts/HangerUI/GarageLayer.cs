@@ -1,5 +1,4 @@
 using UnityEngine;
-using TDataUtil;
 using System.Collections.Generic;
 
 public class GarageLayer : RHMonoBehaviour {

@@ -1,4 +1,3 @@
-using TDataUtil;
 using System.Collections.Generic;
 using UnityEngine;
 

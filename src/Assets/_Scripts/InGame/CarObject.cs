@@ -113,7 +113,7 @@ public class CarObject : RHMonoBehaviour
 
     [HideInInspector]
     public bool FinishLap { get; protected set; }
-    public void PlayBezierFollow(TrackObject track, int goalCount, Action<int> onChangeRoute, int trackRoute = 0, int trackRouteIndex = 0)
+    public void PlayBezierFollow(TrackObject track, int goalCount, Action<int> onChangeRoute = null, int trackRoute = 0, int trackRouteIndex = 0)
     {
         m_goalCount = goalCount;
         FinishLap = 1 >= goalCount;
@@ -138,7 +138,7 @@ public class CarObject : RHMonoBehaviour
                 {
                     FinishLap = true;
                 }
-            }, trackRoute);
+            }, trackRoute, .5f);
             m_bezierFollow.OnChangeRoute = onChangeRoute;
             CheckElementalSkill();
         }

@@ -443,7 +443,7 @@ public class MRUtil
     {
         get { return m_shopPopup; }
     }
-    public static PopupUI ShowShopPopup(ShopPopupData popupData, Action destoryAction = null)
+    public static PopupUI ShowShopPopup(ShopPopupData popupData = null, Action destoryAction = null)
     {
         if (null == m_shopPopup)
         {

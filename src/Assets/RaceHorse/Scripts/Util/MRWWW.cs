@@ -86,7 +86,7 @@ public class MRWWW : MonoBehaviour
 		_send(Config.URL_VERSION, null, callback);
 	}
 
-	public bool Send(string URL, Dictionary<string, object> paramData, Action<bool, JSONObject> callback)
+	public bool Send(string URL, Dictionary<string, object> paramData, Action<bool, JSONObject> callback = null)
 	{
 		if (Application.internetReachability == NetworkReachability.NotReachable)
 		{

@@ -69,7 +69,7 @@ public class TimeAttackEnterPopup : PopupUI
 		var progressData = DH_Singleton<TimeAttackLeagueManager>.Instance.GetProgressFloorData();
 		if (progressData)
 		{
-			if (UI_Singleton<DecorationManager>.Instance.m_droneObject && UI_Singleton<DecorationManager>.Instance.m_droneObject.status == Decoration.eStatus.running)
+			if (UI_Singleton<DecorationManager>.Instance.m_droneObject && UI_Singleton<DecorationManager>.Instance.m_droneObject.status == CommonStatus.Play)
 				SoundManager.instance.StopSound(SoundManager.SoundType.effect, "drone");
 
 			DH_Singleton<BuffManager>.Instance.SetBuffRemainTime();

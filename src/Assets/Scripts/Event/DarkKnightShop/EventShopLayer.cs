@@ -1,12 +1,6 @@
-using TDataUtil;
 using UnityEngine;
 using UnityEngine.Analytics;
 using System.Collections.Generic;
-using CodeStage.AntiCheat.ObscuredTypes;
-using SimpleJSON;
-using DHTable;
-using Room;
-using BundleDownload;
 using Firebase.Analytics;
 
 public class EventShopLayer : ShopLayer 

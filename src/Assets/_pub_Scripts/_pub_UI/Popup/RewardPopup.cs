@@ -12,7 +12,7 @@ public class RewardPopupData : PopupData
 
     public RewardPoolData Data;
 
-    public RewardPopupData(string desc, string icon, string value, bool isCar)
+    public RewardPopupData(string desc, string icon, string value, bool isCar = false)
     {
         this.desc = desc;
         this.icon = icon;

@@ -67,7 +67,7 @@ public class RecordManager : DH_Singleton<RecordManager>
 		}
 	}
 
-	public void CollectCar (int carID, long value)
+	public void CollectCar (int carID, long value = 1)
 	{
 		if (m_collectCars.ContainsKey (carID)) {
 			m_collectCars [carID].Add (value);

@@ -51,7 +51,7 @@ public class SceneTransitionManager : MonoBehaviour
 		}
 	}
 	
-	public void Show (System.Action finishedCallback, bool isSpine)
+	public void Show (System.Action finishedCallback, bool isSpine = false)
 	{
 		UICamera.ValidTouch = false;
 
@@ -77,7 +77,7 @@ public class SceneTransitionManager : MonoBehaviour
 		}
 	}
 	
-	public void Hide (System.Action finishedCallback)
+	public void Hide (System.Action finishedCallback = null)
 	{
 		UICamera.ValidTouch = true;
 

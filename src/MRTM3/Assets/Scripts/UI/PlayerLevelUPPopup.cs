@@ -1,5 +1,4 @@
 using UnityEngine;
-using CombineIconLoader;
 using Firebase.Analytics;
 
 public class PlayerLevelUPPopup : PopupUI {

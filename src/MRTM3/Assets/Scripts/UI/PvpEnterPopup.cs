@@ -34,7 +34,7 @@ public class PvpEnterPopup : PopupUI {
 
     void joinPvp() {
         if (PlayerPrefsManager.IsOnSFX() && UI_Singleton<DecorationManager>.Instance.m_droneObject && 
-            UI_Singleton<DecorationManager>.Instance.m_droneObject.status == Drone.DroneStatus.battle)
+            UI_Singleton<DecorationManager>.Instance.m_droneObject.status == CommonStatus.Play)
         {
             SoundManager.instance.StopSound(SoundManager.SoundType.effect, "drone");
         }

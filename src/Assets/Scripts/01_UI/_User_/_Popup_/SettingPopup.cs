@@ -60,7 +60,7 @@ public class SettingPopup : PopupUI
                 if (isOn == false)
                 {
                     if (UI_Singleton<DecorationManager>.Instance.m_droneObject
-                        && UI_Singleton<DecorationManager>.Instance.m_droneObject.status == DroneData.Status.rotating)
+                        && UI_Singleton<DecorationManager>.Instance.m_droneObject.status == CommonStatus.Play)
                     {
                         SoundManager.instance.StopSound(SoundManager.SoundType.effect, "drone");
                     }

@@ -25,9 +25,9 @@ public class AchievementPopup : PopupUI
 	{
 		m_data = AchievementManager.Instance.Datas;
 		m_data.Sort (delegate (Achievement xx, Achievement yy) {
-			if (xx.status == Achievement.Status.IDLE && yy.status != Achievement.Status.IDLE)
+			if (xx.status == Achievement.Status.Complete && yy.status != Achievement.Status.Complete)
 				return -1;
-			else if (xx.status != Achievement.Status.IDLE && yy.status == Achievement.Status.IDLE)
+			else if (xx.status != Achievement.Status.Complete && yy.status == Achievement.Status.Complete)
 				return 1;
 			
 			if (xx.Data.id > yy.Data.id)

@@ -55,7 +55,7 @@ public class QuestManager : DH_Singleton<QuestManager>
 		PlayerPrefs.SetString (Config.SAVE_QUEST_KEY, jsonString);
 	}
 
-	public void AddQuestValue (QuestType type, int value, int id)
+	public void AddQuestValue (QuestType type, int value, int id = 0)
 	{
 		if (CurrentQuestData && CurrentQuestData.QuestType == type) {
 			if (CurrentQuestData.Goal > m_currentValue) {

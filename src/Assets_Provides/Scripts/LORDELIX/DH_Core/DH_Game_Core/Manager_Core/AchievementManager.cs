@@ -76,7 +76,7 @@ public class AchievementManager : DH_Singleton<AchievementManager>
         PlayerPrefs.SetString(Config.SAVE_ACHIEVEMENTS_KEY, json);
     }
 
-    public void AddAchievementValue(AchievementType type, int value, int targetID)
+    public void AddAchievementValue(AchievementType type, int value, int targetID = 0)
     {
         for (int i = 0; i < m_achievements.Count; ++i)
         {
@@ -95,7 +95,7 @@ public class AchievementManager : DH_Singleton<AchievementManager>
     {
         for (int i = 0; i < m_achievements.Count; ++i)
         {
-            if (m_achievements[i].status == Achievement.Status.OnClear)
+            if (m_achievements[i].status == Achievement.Status.Complete)
                 return true;
         }
         return false;
@@ -107,7 +107,7 @@ public class AchievementManager : DH_Singleton<AchievementManager>
 
         for (int i = 0; i < m_achievements.Count; ++i)
         {
-            if (m_achievements[i].status == Achievement.Status.OnClear)
+            if (m_achievements[i].status == Achievement.Status.Complete)
                 reward_cash += m_achievements[i].onAllReward();
         }
 

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class dhVerticalAlignItem : RHMonoBehaviour {
+	public float Height = 100f;
+}

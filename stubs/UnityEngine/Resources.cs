@@ -30,6 +30,7 @@ namespace UnityEngine
         public static readonly Dictionary<Type, Func<string, Object>> Loaders = new Dictionary<Type, Func<string, Object>>
         {
             [typeof(TextAsset)] = file => textExtensions.Contains(Path.GetExtension(file)) ? new TextAsset(File.ReadAllBytes(file)) : null,
+            [typeof(GameObject)] = file => Path.GetExtension(file) == ".prefab" ? Prefabs.Read(Path.GetFileNameWithoutExtension(file), File.ReadAllLines(file)) : null,
         };
 
         static readonly Dictionary<(string, Type), Object> cache = new Dictionary<(string, Type), Object>();

@@ -4,11 +4,23 @@ using System.Collections.Generic;
 
 public class AnalyticsManager : DH_Singleton<AnalyticsManager>
 {
-    Dictionary<string, AnalyticsData> m_datas = new Dictionary<string, AnalyticsData>();
+    Dictionary<string, AnalyticsData> m_datas;
+
+    Dictionary<string, AnalyticsData> Datas
+    {
+        get
+        {
+            if ( m_datas == null )
+            {
+                LoadAnalyticsData();
+            }
+            return m_datas;
+        }
+    }
 
     public void LoadAnalyticsData()
     {
-        m_datas.Clear();
+        m_datas = new Dictionary<string, AnalyticsData>();
         List<object> list = Json.Deserialize( PlayerPrefs.GetString( Config.SAVE_ANALYTICS_KEY, string.Empty ) ) as List<object>;
         if ( list != null )
         {
@@ -23,7 +35,7 @@ public class AnalyticsManager : DH_Singleton<AnalyticsManager>
     void saveAnalyticsData()
     {
         List<object> list = new List<object>();
-        foreach ( AnalyticsData data in m_datas.Values )
+        foreach ( AnalyticsData data in Datas.Values )
         {
             list.Add( data.getSaveData() );
         }
@@ -33,16 +45,16 @@ public class AnalyticsManager : DH_Singleton<AnalyticsManager>
     public bool isValid( string key )
     {
         AnalyticsData data;
-        return !m_datas.TryGetValue( key, out data ) || data.isValid;
+        return !Datas.TryGetValue( key, out data ) || data.isValid;
     }
 
     public void Set( AnalyticsDateType type, string key, string value = null )
     {
         AnalyticsData data;
-        if ( !m_datas.TryGetValue( key, out data ) )
+        if ( !Datas.TryGetValue( key, out data ) )
         {
             data = new AnalyticsData( type, key, 0 );
-            m_datas.Add( key, data );
+            Datas.Add( key, data );
         }
         data.Set();
         saveAnalyticsData();

@@ -1,0 +1,124 @@
+// The start: does Unity's part for the game's classes. It builds the scenes that the code loads from their root
+// placeholder prefabs (src/Resources/Scenes/...) or root classes, runs frames, and takes the player's typed lines:
+//   tap <Class>[#n].<method> [argument]   call that public method on the live, active instance (#n: the n-th, from 0)
+//   wait <seconds>                        run frames for that much game time
+//   show                                  print the scene, the open popups and the text of the active labels
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class Player
+{
+    public static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
+    {
+        ["Intro"] = new[] { "Scenes/UI", "Scenes/IntroUI" },
+        ["Title"] = new[] { "Scenes/UI", "Scenes/TitleUI" },
+        ["Game"] = new[] { "Scenes/UI", "Scenes/Game" },
+        ["TimeAttackGameLayer"] = new[] { "Scenes/UI", "Scenes/TimeAttackGameLayer" },
+        ["PvpGameLayer"] = new[] { "Scenes/UI", "Scenes/PvpGameLayer" },
+    };
+
+    public static void Start(string scene = "Intro")
+    {
+        SceneManager.SceneBuilder = Build;
+        SceneManager.LoadScene(scene);
+        Frames.Step();
+    }
+
+    static void Build(string scene)
+    {
+        foreach (string root in Scenes[scene])
+        {
+            GameObject prefab = Resources.Load<GameObject>(root);
+            if (prefab == null)
+            {
+                prefab = Resources.CreatePrefab(root);
+                prefab.AddComponent(Prefabs.FindType(root) ?? throw new ArgumentException("No prefab or class " + root));
+                Prefabs.FillBlanks(prefab);
+            }
+            UnityEngine.Object.Instantiate(prefab).name = prefab.name;
+        }
+    }
+
+    public static void Run(TextReader input, TextWriter output)
+    {
+        string line;
+        while ((line = input.ReadLine()) != null && !Application.QuitRequested)
+        {
+            output.WriteLine("> " + line);
+            try
+            {
+                output.Write(Command(line));
+            }
+            catch (Exception e)
+            {
+                output.WriteLine("error: " + (e.InnerException ?? e).Message);
+            }
+        }
+        Frames.Quit();
+    }
+
+    public static string Command(string line)
+    {
+        string[] words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0 || words[0].StartsWith("#")) return string.Empty;
+        switch (words[0])
+        {
+            case "tap":
+                Tap(words[1], words.Length > 2 ? words[2] : null);
+                Frames.Step();
+                return string.Empty;
+            case "wait":
+                Frames.Run(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
+                return string.Empty;
+            case "show":
+                return Show();
+        }
+        throw new ArgumentException("unknown command " + words[0]);
+    }
+
+    public static void Tap(string target, string argument = null)
+    {
+        int dot = target.LastIndexOf('.');
+        string className = target.Substring(0, dot), methodName = target.Substring(dot + 1);
+        int index = 0, hash = className.IndexOf('#');
+        if (hash >= 0)
+        {
+            index = int.Parse(className.Substring(hash + 1));
+            className = className.Substring(0, hash);
+        }
+        Type type = Prefabs.FindType(className) ?? throw new ArgumentException("no class " + className);
+        Component[] live = UnityEngine.Object.FindObjectsOfType(type).Cast<Component>().Where(c => c.gameObject.activeInHierarchy).OrderBy(c => c.GetInstanceID()).ToArray();
+        if (index >= live.Length) throw new ArgumentException("no active " + className + (hash >= 0 ? " #" + index : ""));
+        MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == (argument == null ? 0 : 1))
+            ?? throw new ArgumentException("no public method " + methodName + " on " + className);
+        object[] args = argument == null ? new object[0] : new[] { Convert(argument, method.GetParameters()[0].ParameterType) };
+        method.Invoke(live[index], args);
+    }
+
+    static object Convert(string text, Type type)
+    {
+        if (type.IsEnum) return Enum.Parse(type, text);
+        return System.Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
+    }
+
+    public static string Show()
+    {
+        var text = new System.Text.StringBuilder();
+        text.AppendLine("scene: " + SceneManager.ActiveSceneName);
+        text.AppendLine("popups: " + string.Join(", ", PopupUI.popupStack.Where(p => p).Select(p => p.popupType)));
+        foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>().OrderBy(l => l.GetInstanceID()))
+            if (!string.IsNullOrEmpty(label.text))
+                text.AppendLine(PathOf(label.transform) + ": " + label.text.Replace("\n", "\\n"));
+        return text.ToString();
+    }
+
+    static string PathOf(Transform t)
+    {
+        return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+    }
+}

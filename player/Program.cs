@@ -1,0 +1,9 @@
+// Starts the game at scene Intro and passes the typed lines of standard input to it; end of input quits.
+public static class Program
+{
+    public static void Main()
+    {
+        Player.Start();
+        Player.Run(System.Console.In, System.Console.Out);
+    }
+}

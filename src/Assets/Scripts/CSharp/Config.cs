@@ -2,7 +2,8 @@ using System;
 
 public static class Config
 {
-    public static readonly string BASE_URL = Environment.GetEnvironmentVariable( "GAME_SERVER_URL" ) ?? "http://127.0.0.1:8470";
+    public static string BASE_URL = Environment.GetEnvironmentVariable( "GAME_SERVER_URL" ) ?? "http://127.0.0.1:8470";
+    public static string GEOIP_URL { get { return Environment.GetEnvironmentVariable( "GEOIP_URL" ) ?? BASE_URL + "/geoip"; } }
     public const bool USE_WWW = true;
     public const string GAME_NAME = "idle_car_merge";
     public const string CURRENT_GAME_VERSION = "1.0.6";
@@ -123,7 +124,7 @@ public static class Config
     public static readonly int[] PVP_GOALS = { 3, 6, 9 };
     public const int PVP_DEFAULT_TROPHY = 1000;
     public const int PVP_REWARD_WIN_TROPHY = 20;
-    public const int PVP_REWARD_LOSE_TROPHY = -10;
+    public const int PVP_REWARD_LOSE_TROPHY = 10;
     public const int PVP_REWARD_MESSAGE_ITEMTYPE = (int)RewardType.TeamBadge;
     public const int CONST_NIGHTMARE_TEAM_ID = 5;
     public const int CONST_NIGHTMARE_SHOP_GACHA_ID = 21;

@@ -288,7 +288,7 @@ public class MRWWW : MonoBehaviour
 
 	IEnumerator getGeoIP(Action<bool, string> callback)
 	{
-		WWW www = new WWW("http://ip2c.org/self");
+		WWW www = new WWW(Config.GEOIP_URL);
 		while (!www.isDone)
 		{
 			yield return new WaitForSeconds(0.1f);

@@ -1,7 +1,7 @@
 // The start: does Unity's part for the game's classes. It builds the scenes that the code loads from their root
 // placeholder prefabs (src/Resources/Scenes/...) or root classes, runs frames, and takes the player's typed lines:
 //   tap <Class>[#n].<method> [argument]   call that public method on the live, active instance (#n: the n-th, from 0)
-//   wait <seconds>                        run frames for that much game time
+//   wait <seconds>                        run frames for that much time, at the pace of the clock
 //   show                                  print the scene, the open popups and the text of the active labels
 using System;
 using System.Collections.Generic;
@@ -73,12 +73,26 @@ public static class Player
                 Frames.Step();
                 return string.Empty;
             case "wait":
-                Frames.Run(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
+                Wait(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
                 return string.Empty;
             case "show":
                 return Show();
         }
         throw new ArgumentException("unknown command " + words[0]);
+    }
+
+    // Frames at the pace of the wall clock, which the game's own timers read.
+    static void Wait(float seconds)
+    {
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        for (float done = 0f; done < seconds && !Application.QuitRequested; )
+        {
+            float dt = Math.Min(1f / 30f, seconds - done);
+            Frames.Step(dt);
+            done += dt;
+            double ahead = done - clock.Elapsed.TotalSeconds;
+            if (ahead > 0) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(ahead));
+        }
     }
 
     public static void Tap(string target, string argument = null)

@@ -109,7 +109,7 @@ namespace UnityEngine
                 Step(i == n - 1 ? seconds - dt * (n - 1) : dt);
         }
 
-        /// <summary>Sends OnApplicationQuit to every live component, then destroys every object, as Unity does on quitting.</summary>
+        /// <summary>Sends OnApplicationQuit to every live component; the process ends after it.</summary>
         public static void Quit()
         {
             if (inFrame) { quitPending = true; return; }
@@ -117,7 +117,6 @@ namespace UnityEngine
                 if (g.Alive && g.activeInHierarchy)
                     foreach (var c in g.components.ToArray())
                         if (c.Alive) Call(c, c.Life.OnApplicationQuit);
-            foreach (var g in Roots()) DestroyNow(g);
         }
 
         /// <summary>Destroys every root object not kept with DontDestroyOnLoad (what loading a scene does).</summary>

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine's WWW and WWWForm: real HTTP through HttpClient, polled by coroutines through isDone.
+// Stand-in for the Unity engine's WWW and WWWForm: real HTTP through HttpClient, polled by coroutines through isDone
+// (which waits for the answer: a request takes no game time, so a run does not depend on how fast the frames go).
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -53,7 +54,7 @@ namespace UnityEngine
         }
 
         public string url { get; private set; }
-        public bool isDone { get { return m_task.IsCompleted; } }
+        public bool isDone { get { m_task.Wait(); return true; } }
         public float progress { get { return isDone ? 1f : 0f; } }
         public string error { get; private set; }
         public byte[] bytes { get; private set; }

@@ -22,7 +22,7 @@ public class BezierRoute : RHMonoBehaviour
 
 	public float Init()
 	{
-		Vector2 prev = Vector2.zero;
+		Vector2 prev = controlPoints[0].position;
 		Vector2 target = Vector2.zero;
 		float routeLength = 0f;
 

@@ -116,7 +116,7 @@ public static class Config
     public const float CONST_DRONE_INTERVAL_SEC = 120f;
     public const int CONST_SPONSOR_INTERVAL_SEC = 600;
     public const int CONST_MIN_OFFLINE_REWARD_MIN = 5;
-    public const int CONST_MAX_OFFLINE_REWARD_HOUR = 8;
+    public const int CONST_MAX_OFFLINE_REWARD_HOUR = 12;
     public const int CONST_DATA_LOAD_INTERVAL_SEC = 3600;
     public const int CONST_MAX_TIME_ATTACK_TICKET = 5;
     public const int CONST_MAX_PVP_TICKET = 5;

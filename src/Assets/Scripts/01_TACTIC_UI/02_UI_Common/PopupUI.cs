@@ -126,7 +126,7 @@ public class PopupUI : MonoBehaviour
             }
         }
 
-        if (hideMainDropDownMenu)
+        if (hideMainDropDownMenu && GameUI.Instance)
             GameUI.Instance.HideDropDownMenu();
 
         return newPopup;

@@ -12,6 +12,12 @@ public class UIManager : UI_Singleton<UIManager>
         Invoke( "showStandbyMode", Mathf.Max( 0, sec ) );
     }
 
+    // the time the game was left, for the offline reward of the next start
+    void OnApplicationQuit()
+    {
+        DH_Singleton<MRUser>.Instance.SaveQuitTime();
+    }
+
     void showStandbyMode()
     {
         DH_Singleton<StandbyModeManager>.Instance.ShowStandbyModePopup();

@@ -59,9 +59,9 @@ public enum BoxType { Normal, Rare, None }
 
 public enum CarStatsType { Fixation, Random }
 
-public enum ShopTabMenu { Cash, Gem, Other, Event }
+public enum ShopTabMenu { Cash, Gem, Other, Event, Package }
 
-public enum ShopMenuType { Diamond, Other, Package }
+public enum ShopMenuType { Diamond, Other, Package, Gacha }
 
 public enum CellType { Normal }
 

@@ -33,13 +33,12 @@ public class FixedShopCell : MonoBehaviour
 				{
 					if(Wealth.Instance.Use(WealthType.Gem, m_shopData.PriceTargetID, m_shopData.Price))
 					{
+						bool isFirst = DH_Singleton<CharacterManager>.Instance.IsTeamCharacers(TeamTable.GetData(5)) == false;
 						List<RewardResult> rewardResults = MRUtil.ReceiveRewardPool(m_shopData.RewardPoolData, 1, 0);
 
 						for(int i = 0; i < rewardResults.Count; i++)
 						{
 							Car gainCar = DH_Singleton<CarManager>.Instance.GetHighUniqueKeyOneCar(rewardResults[i].ID);
-
-							bool isFirst = DH_Singleton<CharacterManager>.Instance.IsTeamCharacers(TeamTable.GetData(gainCar.Data.TeamID)) == false;
 
 							GachaResultPopupData param = new GachaResultPopupData(gainCar, (Config.CONST_RANDOM_GEM_NIGHTMARE_GACHA_SHOP_ID == m_shopData.id || Config.CONST_RANDOM_GEM_NIGHTMARE_GACHA_S_SHOP_ID == m_shopData.id));
 							PopupUI resultPopup = PopupUI.ShowPopup(PopupType.GachaResultPopup, param);

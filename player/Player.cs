@@ -3,6 +3,7 @@
 //   tap <Class>[#n].<method> [argument]   call that public method on the live, active instance (#n: the n-th, from 0)
 //   wait <seconds>                        run frames for that much time, at the pace of the clock
 //   show                                  print the scene, the open popups and the text of the active labels
+//   drag <Class>[#n] <Class>[#n][.field]  press on the first, start its drag, move the pointer onto the second, release
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -77,6 +78,9 @@ public static class Player
                 return string.Empty;
             case "show":
                 return Show();
+            case "drag":
+                Drag(words[1], words[2]);
+                return string.Empty;
         }
         throw new ArgumentException("unknown command " + words[0]);
     }
@@ -114,6 +118,35 @@ public static class Player
         method.Invoke(live[index], args);
     }
 
+    // The pointer as NGUI and Input see it: pressed on the source, its drag started, moved onto the target over a few frames, released.
+    static void Drag(string from, string to)
+    {
+        Component source = Live(from), target = Live(to.Split('.')[0]);
+        if (to.Contains(".")) target = (Component)target.GetType().GetField(to.Split('.')[1]).GetValue(target);
+        Vector3 start = Camera.main.WorldToScreenPoint(source.transform.position), end = Camera.main.WorldToScreenPoint(target.transform.position);
+        Input.mousePosition = start;
+        Input.SetMouseButton(0, true);
+        source.SendMessage("onPress", SendMessageOptions.DontRequireReceiver);
+        source.SendMessage("onDragStart", SendMessageOptions.DontRequireReceiver);
+        for (int i = 1; i <= 5; i++)
+        {
+            Frames.Step();
+            Input.mousePosition = Vector3.Lerp(start, end, i / 5f);
+        }
+        Frames.Step();
+        Input.SetMouseButton(0, false);
+        source.SendMessage("onRelease", SendMessageOptions.DontRequireReceiver);
+        Frames.Step();
+    }
+
+    static Component Live(string name)
+    {
+        int hash = name.IndexOf('#'), index = hash < 0 ? 0 : int.Parse(name.Substring(hash + 1));
+        Type type = Prefabs.FindType(hash < 0 ? name : name.Substring(0, hash)) ?? throw new ArgumentException("no class " + name);
+        Component[] live = UnityEngine.Object.FindObjectsOfType(type).Cast<Component>().Where(c => c.gameObject.activeInHierarchy).OrderBy(c => c.GetInstanceID()).ToArray();
+        return index < live.Length ? live[index] : throw new ArgumentException("no active " + name);
+    }
+
     static object Convert(string text, Type type)
     {
         if (type.IsEnum) return Enum.Parse(type, text);
@@ -128,6 +161,8 @@ public static class Player
         foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>().OrderBy(l => l.GetInstanceID()))
             if (!string.IsNullOrEmpty(label.text))
                 text.AppendLine(PathOf(label.transform) + ": " + label.text.Replace("\n", "\\n"));
+        foreach (var slots in UnityEngine.Object.FindObjectsOfType<CarSlot>().Where(s => s.gameObject.activeInHierarchy).OrderBy(s => s.GetInstanceID()).GroupBy(s => s.transform.parent))
+            text.AppendLine(PathOf(slots.Key) + " cars: " + string.Join(" ", slots.Select(s => s.isLock ? "lock" : s.car ? s.car.Data.id + (s.car.Status == CarStatus.Play ? "(racing)" : "") : s.isEmpty ? "-" : "box")));
         return text.ToString();
     }
 

@@ -360,6 +360,8 @@ public class GameLayer : UI_Singleton<GameLayer>
             if (temp)
             {
                 temp.Play(m_selectTrackObject, car, GetCarSprite(car.Data.IngameSpriteName));
+                temp.OnGoalinCallback = (int goalCount) => finishTrack(temp);
+                temp.BezierFollow.SetGoalInAction(temp.OnGoalinCallback, 0, .5f);
                 m_playCarCount++;
 
                 updateTrackSlotCount();
@@ -395,6 +397,24 @@ public class GameLayer : UI_Singleton<GameLayer>
         UpdateTrackGoldPerSec();
 
         return true;
+    }
+
+    /// <summary>
+    /// 완주 보상: 골드, 팀 뱃지
+    /// </summary>
+    private void finishTrack(CarObject carObject)
+    {
+        Track track = TrackManager.Instance.selectTrack;
+        int gold = carObject.Car.GetTrackFinishGold();
+        Wealth.Instance.AddGold(gold);
+        UI_Singleton<FinishEffectManager>.Instance.Show(WealthType.Gold, 0, gold, 0, carObject.cacheTransform.position, 0f);
+        if (0 < track.TeamBadgeValue)
+        {
+            Wealth.Instance.AddTeamBadge(track.Data.TeamID, track.TeamBadgeValue);
+            UI_Singleton<FinishEffectManager>.Instance.Show(WealthType.TeamBadge, track.Data.TeamID, track.TeamBadgeValue, 0, carObject.cacheTransform.position, 0.3f);
+        }
+        QuestManager.Instance.AddQuestValue(QuestType.TrackFinish, 1, track.Data.id);
+        QuestManager.Instance.AddQuestValue(QuestType.TrackFinishCar, 1, carObject.Car.Data.id);
     }
 
     #region # 차 빼기

@@ -14,6 +14,8 @@ public abstract class GameTest : IDisposable
     {
         Frames.Reset();
         PlayerPrefs.Folder = m_prefsFolder;
+        // car boxes an earlier test left in memory would take a new user's first slot (cars load before boxes)
+        DH_Singleton<CarBoxManager>.Instance.LoadCarBoxData();
     }
 
     // A returning player who has seen today's popups enters the Game scene; gold, diamonds and gems as given.

@@ -16,8 +16,10 @@ public class DataTests : GameTest
         Assert.Equal(24, tables.Count);
         foreach (Type type in tables)
         {
-            type.GetMethod("loadDatas").Invoke(Activator.CreateInstance(type), null);
             PropertyInfo datas = type.GetProperty("Datas", BindingFlags.Public | BindingFlags.Static);
+            if (datas != null)
+                ((IList)datas.GetValue(null)).Clear();
+            type.GetMethod("loadDatas").Invoke(Activator.CreateInstance(type), null);
             if (datas != null)
                 Assert.True(((IList)datas.GetValue(null)).Count > 0, type.Name);
         }

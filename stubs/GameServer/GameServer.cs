@@ -68,7 +68,8 @@ namespace GameServerStandIn
             new Mail { Text = { "Welcome to the league! Here are some diamonds." }, ItemType = "Diamond", ItemValue = 100 },
             new Mail { Text = { "A gift of gold for your garage." }, ItemType = "Gold", ItemValue = 5000 },
         };
-        public Dictionary<string, Player> Players { get; set; } = new Dictionary<string, Player>();
+        /// <summary>Every player by uid; a fresh server holds the PvP NPCs that the game's MRUtil.CreatePvpNpcs uploads (PvpNpcs.json, made by that call).</summary>
+        public Dictionary<string, Player> Players { get; set; } = GameServer.Npcs();
     }
 
     public sealed class GameServer : IDisposable
@@ -85,6 +86,12 @@ namespace GameServerStandIn
 
         public ServerState State { get; }
         public string Url { get; }
+
+        public static Dictionary<string, Player> Npcs()
+        {
+            using (var reader = new StreamReader(typeof(GameServer).Assembly.GetManifestResourceStream("PvpNpcs.json")))
+                return JsonSerializer.Deserialize<Dictionary<string, Player>>(reader.ReadToEnd(), s_json);
+        }
 
         public GameServer(int port, string stateFile = null)
         {

@@ -121,7 +121,7 @@ public static class Config
     public const int CONST_MAX_TIME_ATTACK_TICKET = 5;
     public const int CONST_MAX_PVP_TICKET = 5;
     public const int CONST_MAX_PVP_TOTAL_GOAL = 9;
-    public static readonly int[] PVP_GOALS = { 3, 6, 9 };
+    public static readonly int[] PVP_GOALS = { 3, 3, 3 };
     public const int PVP_DEFAULT_TROPHY = 1000;
     public const int PVP_REWARD_WIN_TROPHY = 20;
     public const int PVP_REWARD_LOSE_TROPHY = 10;

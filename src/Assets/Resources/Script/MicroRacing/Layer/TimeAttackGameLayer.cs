@@ -253,7 +253,7 @@ public class TimeAttackGameLayer : UI_Singleton<TimeAttackGameLayer>
 
 			Transform tr = GetTimeAttackWaitingPoint (index);
 			if (cObj && tr) {
-				cObj.Play (m_selectTrackObject, car, GetCarSprite (car.Data.IngameSpriteName));
+				cObj.Play (m_selectTrackObject, car, GetCarSprite (car.Data.IngameSpriteName), false);
 				cObj.cacheTransform.position = tr.position;
 				
 				cObj.OnGoalinCallback = (int goalCount) => {

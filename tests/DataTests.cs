@@ -16,8 +16,10 @@ public class DataTests : GameTest
         Assert.Equal(24, tables.Count);
         foreach (Type type in tables)
         {
-            type.GetMethod("loadDatas").Invoke(Activator.CreateInstance(type), null);
             PropertyInfo datas = type.GetProperty("Datas", BindingFlags.Public | BindingFlags.Static);
+            // some tables append on a second load: start from empty so the Game scene's tests that follow see each row once
+            (datas?.GetValue(null) as IList)?.Clear();
+            type.GetMethod("loadDatas").Invoke(Activator.CreateInstance(type), null);
             if (datas != null)
                 Assert.True(((IList)datas.GetValue(null)).Count > 0, type.Name);
         }

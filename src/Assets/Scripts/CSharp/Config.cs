@@ -7,7 +7,7 @@ public static class Config
     public const bool USE_WWW = true;
     public const string GAME_NAME = "idle_car_merge";
     public const string CURRENT_GAME_VERSION = "1.0.6";
-    public const bool DEVELOPMENT = false;
+    public static bool DEVELOPMENT = Environment.GetEnvironmentVariable( "GAME_DEVELOPMENT" ) == "1";
     public const bool IsFirebaseEnabled = true;
     public const string CROSS_URL = "https://play.google.com/store/apps";
     public const string LEADERBOARD_ID = "leaderboard_merge";

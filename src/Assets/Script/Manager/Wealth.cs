@@ -145,6 +145,10 @@ public class Wealth
 			long.TryParse(PlayerPrefs.GetString(Config.SAVE_CASH_KEY, DEFAULT_CLAM), out tmp);
 			Diamond = tmp;
 		}
+		else
+		{
+			Diamond = 0;
+		}
 	}
 
 	public void SaveDiamondData()

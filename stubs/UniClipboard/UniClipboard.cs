@@ -3,6 +3,6 @@ public static class UniClipboard
 {
     static string s_text = string.Empty;
 
-    public static void SetText(string text) { s_text = text ?? string.Empty; }
+    public static void SetText(string text) { s_text = text ?? string.Empty; System.Console.WriteLine("[Clipboard] " + s_text); }
     public static string GetText() { return s_text; }
 }

@@ -42,7 +42,7 @@ namespace UnityEngine
 
         /// <summary>Every URL the game asked to open, in order.</summary>
         public static readonly List<string> OpenedURLs = new List<string>();
-        public static void OpenURL(string url) { OpenedURLs.Add(url); Debug.Log("Application.OpenURL: " + url); }
+        public static void OpenURL(string url) { OpenedURLs.Add(url); Console.WriteLine("[Application] OpenURL " + url); }
 
         /// <summary>True once the game called Quit (the player program stops then); Frames.Reset clears it.</summary>
         public static bool QuitRequested { get; internal set; }

@@ -26,10 +26,7 @@ public class AdvertisementStorageManager : DH_Singleton<AdvertisementStorageMana
 
 	public void SaveDatas()
 	{
-		Dictionary<string, object> dict = new Dictionary<string, object> ();
-		foreach (KeyValuePair<int, DateTime> pair in m_dict)
-			dict.Add (pair.Key.ToString (), pair.Value.ToString ());
-		PlayerPrefs.SetString (Config.SAVE_ADVERTISEMENT_STORAGE_KEY, Json.Serialize (dict));
+		PlayerPrefs.SetString (Config.SAVE_ADVERTISEMENT_STORAGE_KEY, Json.Serialize (m_dict));
 	}
 
 	// the time from which the ad of this id can be watched again

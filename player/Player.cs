@@ -48,7 +48,7 @@ public static class Player
     public static void Run(TextReader input, TextWriter output)
     {
         string line;
-        while ((line = input.ReadLine()) != null && !Application.QuitRequested)
+        while ((line = input.ReadLine()) != null)
         {
             output.WriteLine("> " + line);
             try
@@ -89,7 +89,7 @@ public static class Player
     static void Wait(float seconds)
     {
         var clock = System.Diagnostics.Stopwatch.StartNew();
-        for (float done = 0f; done < seconds && !Application.QuitRequested; )
+        for (float done = 0f; done < seconds; )
         {
             float dt = Math.Min(1f / 30f, seconds - done);
             Frames.Step(dt);

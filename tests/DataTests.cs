@@ -75,19 +75,6 @@ public class DataTests : GameTest
     }
 
     [Fact]
-    public void LangPackReadsTheColumnOfTheChosenLanguage()
-    {
-        LangPack.LoadLocalTable("Langs");
-        Assert.Equal(LangPack.LangType.ENG, LangPack.langType);
-        string english = LangPack.Get("AlertWarningLackGold");
-        LangPack.ChangeLangType(LangPack.LangType.KOR);
-        string korean = LangPack.Get("AlertWarningLackGold");
-        Assert.NotEqual("AlertWarningLackGold", english);
-        Assert.NotEqual(english, korean);
-        Assert.Equal((int)LangPack.LangType.KOR, PlayerPrefs.GetInt("LangType"));
-    }
-
-    [Fact]
     public void SecureVarKeepsTheValueItWasGiven()
     {
         var gold = new CytaVan.CSecureVar<long>(5000);

@@ -249,7 +249,7 @@ public class GarageTests : GameTest
         Assert.Equal(300, RecordManager.Instance.CarPurchasePrice);
 
         Player.Command("tap GameUI.onClickBuyCar");
-        Assert.Equal(LangPack.Get("AlertWarningLackGold"), AlertManager.Instance.LastText);
+        Assert.Equal(LangPack.Get("AlertWarningLackGold"), AlertManager.Instance.m_label.text);
         Assert.Equal(299, Wealth.Instance.Gold);
         Wealth.Instance.AddGold(1);
         Player.Command("tap GameUI.onClickBuyCar");
@@ -259,7 +259,7 @@ public class GarageTests : GameTest
         for (int i = 0; i < 4; i++) Player.Command("tap GameUI.onClickBuyCar");
         long gold = Wealth.Instance.Gold;
         Assert.Equal(new[] { 1, 1, 1, 1, 1 }, Normal());
-        Assert.Equal(LangPack.Get("AlertWarningNormalGarageSlot"), AlertManager.Instance.LastText);
+        Assert.Equal(LangPack.Get("AlertWarningNormalGarageSlot"), AlertManager.Instance.m_label.text);
         Assert.Equal(gold, Wealth.Instance.Gold);
     }
 
@@ -281,7 +281,7 @@ public class GarageTests : GameTest
         Assert.Equal(3, TrackManager.Instance.selectTrack.TotalTrackSlotCount);
         Player.Command("drag CarSlot#1 StartingPointUI");
         Assert.Equal(CarStatus.Wait, Slot(1).car.Status);
-        Assert.Equal(LangPack.Get("AlertWarningTrackSlot"), AlertManager.Instance.LastText);
+        Assert.Equal(LangPack.Get("AlertWarningTrackSlot"), AlertManager.Instance.m_label.text);
         Frames.Run(1f);
         Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<DragObject>(), d => d.gameObject.activeInHierarchy);
     }

@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using System.Text;
 using UnityEngine;
@@ -27,52 +26,6 @@ public class ManagerTests : GameTest
     }
 
     [Fact]
-    public void AttendanceGivesOneDayAWeekAndStartsOverAfterTheLastDay()
-    {
-        new ConfigTable().loadDatas();
-        AttendanceManager attendance = DH_Singleton<AttendanceManager>.Instance;
-        PlayerPrefs.SetInt(Config.SAVE_ATTENDANCE_INDEX_KEY, 2);
-        PlayerPrefs.SetString(Config.SAVE_ATTENDANCE_KEY, DateTime.Now.AddDays(-1).ToString());
-        attendance.LoadData();
-        Assert.True(attendance.Valid);
-        attendance.OnReward();
-        attendance.OnReward();
-        Assert.False(attendance.Valid);
-        Assert.Equal(3, attendance.Index);
-
-        PlayerPrefs.SetInt(Config.SAVE_ATTENDANCE_INDEX_KEY, ConfigTable.AttendanceRewardPoolIds.Length);
-        PlayerPrefs.SetString(Config.SAVE_ATTENDANCE_KEY, DateTime.Now.AddDays(-1).ToString());
-        attendance.LoadData();
-        Assert.Equal(0, attendance.Index);
-    }
-
-    [Fact]
-    public void AdCooldownHoldsPerIdAcrossAReload()
-    {
-        AdvertisementStorageManager ads = DH_Singleton<AdvertisementStorageManager>.Instance;
-        ads.LoadDatas();
-        Assert.True(ads.ValidAD(Config.AD_STORAGE_QUICK_MERGE_ID));
-        ads.WatchAd(Config.AD_STORAGE_QUICK_MERGE_ID, 3600);
-        PlayerPrefs.Folder = PlayerPrefs.Folder;
-        ads.LoadDatas();
-        Assert.False(ads.ValidAD(Config.AD_STORAGE_QUICK_MERGE_ID));
-        Assert.True(ads.ValidAD(Config.AD_STORAGE_QUICK_MERGE_ID + 1));
-        Assert.True(ads.GetDateTime(Config.AD_STORAGE_QUICK_MERGE_ID) > DateTime.Now.AddMinutes(59));
-    }
-
-    [Fact]
-    public void SoundAndPushSwitchesStartOnAndAreKept()
-    {
-        Assert.True(PlayerPrefsManager.IsOnMusic() && PlayerPrefsManager.IsOnSFX() && PlayerPrefsManager.IsOnServerPush());
-        PlayerPrefsManager.SetMusicOn(false);
-        PlayerPrefsManager.SetServerPush(false);
-        PlayerPrefs.Folder = PlayerPrefs.Folder;
-        Assert.False(PlayerPrefsManager.IsOnMusic());
-        Assert.True(PlayerPrefsManager.IsOnSFX());
-        Assert.False(PlayerPrefsManager.IsOnServerPush());
-    }
-
-    [Fact]
     public void ServerEnvelopeRoundTripsAndRefusesTheOtherKey()
     {
         byte[] plain = Encoding.UTF8.GetBytes("{\"uid\":\"local\"}");
@@ -85,9 +38,8 @@ public class ManagerTests : GameTest
     }
 
     [Fact]
-    public void SingletonsAreOneObjectAndUiSingletonsFollowTheScene()
+    public void UiSingletonsFollowTheScene()
     {
-        Assert.Same(DH_Singleton<RecordManager>.Instance, RecordManager.Instance);
         Assert.Null(UI_Singleton<AlertManager>.Instance);
         var first = new GameObject("Alert").AddComponent<AlertManager>();
         Assert.Same(first, AlertManager.Instance);

@@ -45,7 +45,7 @@ public class OnlineTests : GameTest, IDisposable
 
     static T Open<T>() where T : Component => UnityEngine.Object.FindObjectsOfType<T>().Single();
 
-    static string Toast => AlertManager.Instance.LastText;
+    static string Toast => AlertManager.Instance.m_label.text;
 
     GameServerStandIn.Player Me => m_server.State.Players[Uid];
 

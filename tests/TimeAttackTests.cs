@@ -48,7 +48,7 @@ public class TimeAttackTests : GameTest
     {
         EnterGame();
         Player.Command("tap GameUI.onClickTimeAttack");
-        Assert.Equal(LangPack.Get("TimeAttackLockDesc"), AlertManager.Instance.LastText);
+        Assert.Equal(LangPack.Get("TimeAttackLockDesc"), AlertManager.Instance.m_label.text);
         Assert.DoesNotContain(PopupType.TimeAttackEnterPopup, Popups());
 
         GetRareCars(11, 12, 13);
@@ -166,9 +166,9 @@ public class TimeAttackTests : GameTest
         Player.Command("tap TimeAttackStartInventoryCell#0.onClick");
         Player.Command("tap TimeAttackStartInventoryCell#1.onClick");
         Player.Command("tap TimeAttackStartPopup.onClickStart");
-        Frames.Run(2f);
+        Frames.Run(1f);
 
-        Assert.Equal(LangPack.Get("AlertWarningLackDeckCar"), AlertManager.Instance.LastText);
+        Assert.Equal(LangPack.Get("AlertWarningLackDeckCar"), AlertManager.Instance.m_label.text);
         Assert.Equal(new[] { PopupType.TimeAttackStartPopup }, Popups());
         Assert.Equal(tickets, Wealth.Instance.TimeAttackTicket);
         Assert.Equal(1, TimeAttackLeagueManager.Instance.GetCompleteLastFloorID());

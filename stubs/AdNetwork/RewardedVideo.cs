@@ -10,12 +10,8 @@ namespace AdNetwork
     {
         /// <summary>Game seconds a video plays before it reports back.</summary>
         public static float PlaySeconds = 1f;
-        /// <summary>Whether the network has a video to show; false makes every request fail at once.</summary>
-        public static bool Filled = true;
         /// <summary>The unit ids of the videos requested, in order.</summary>
         public static readonly List<string> Shown = new List<string>();
-
-        public static bool IsPlaying => player && player.playing > 0;
 
         static Player player;
 
@@ -23,7 +19,7 @@ namespace AdNetwork
         public static void Show(string unitId, Action<bool> onFinished)
         {
             Shown.Add(unitId);
-            if (!Filled || string.IsNullOrEmpty(unitId)) { onFinished?.Invoke(false); return; }
+            if (string.IsNullOrEmpty(unitId)) { onFinished?.Invoke(false); return; }
             if (!player)
             {
                 var go = new GameObject("AdNetwork");
@@ -35,13 +31,9 @@ namespace AdNetwork
 
         sealed class Player : MonoBehaviour
         {
-            internal int playing;
-
             internal IEnumerator Play(Action<bool> onFinished)
             {
-                playing++;
                 yield return new WaitForSeconds(PlaySeconds);
-                playing--;
                 onFinished?.Invoke(true);
             }
         }

@@ -10,6 +10,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Text.Json.Serialization;
 using System.Threading;
 
 namespace GameServerStandIn
@@ -45,20 +46,20 @@ namespace GameServerStandIn
         public List<string> UsedCoupons { get; set; } = new List<string>();
     }
 
-    /// <summary>Everything the server knows; kept in the state file when one is given.</summary>
+    /// <summary>Everything the server knows; kept in the state file when one is given, but for the settings of the command line ([JsonIgnore]: each start takes them anew).</summary>
     public class ServerState
     {
-        public string AndroidNewVersion { get; set; } = GameServer.GameVersion;
-        public string AndroidEnableVersion { get; set; } = GameServer.GameVersion;
-        public string IosNewVersion { get; set; } = GameServer.GameVersion;
-        public string IosEnableVersion { get; set; } = GameServer.GameVersion;
+        [JsonIgnore] public string AndroidNewVersion { get; set; } = GameServer.GameVersion;
+        [JsonIgnore] public string AndroidEnableVersion { get; set; } = GameServer.GameVersion;
+        [JsonIgnore] public string IosNewVersion { get; set; } = GameServer.GameVersion;
+        [JsonIgnore] public string IosEnableVersion { get; set; } = GameServer.GameVersion;
         /// <summary>The GeoIP answer after "1;": two-letter code;three-letter code;name.</summary>
-        public string Country { get; set; } = "KR;KOR;Korea (South)";
+        [JsonIgnore] public string Country { get; set; } = "KR;KOR;Korea (South)";
         /// <summary>Unix seconds the server clock starts from; 0 = this machine's clock.</summary>
-        public long ServerTime { get; set; }
+        [JsonIgnore] public long ServerTime { get; set; }
         public long LastSettle { get; set; }
         public int NextMessageId { get; set; } = 1;
-        public Dictionary<string, List<Reward>> Coupons { get; set; } = new Dictionary<string, List<Reward>>
+        [JsonIgnore] public Dictionary<string, List<Reward>> Coupons { get; set; } = new Dictionary<string, List<Reward>>
         {
             ["WELCOME"] = new List<Reward> { new Reward { ItemType = "Diamond", ItemValue = 100 } },
         };
@@ -68,7 +69,7 @@ namespace GameServerStandIn
             new Mail { Text = { "Welcome to the league! Here are some diamonds." }, ItemType = "Diamond", ItemValue = 100 },
             new Mail { Text = { "A gift of gold for your garage." }, ItemType = "Gold", ItemValue = 5000 },
         };
-        /// <summary>Every player by uid; a fresh server holds the PvP NPCs that the game's MRUtil.CreatePvpNpcs uploads (PvpNpcs.json, made by that call).</summary>
+        /// <summary>Every player by uid; a fresh server holds the PvP NPCs of PvpNpcs.json (the rows of the game's PvpNpc table as MRUtil.CreatePvpNpcs would upload them).</summary>
         public Dictionary<string, Player> Players { get; set; } = GameServer.Npcs();
     }
 
@@ -142,12 +143,6 @@ namespace GameServerStandIn
                 Write(context, 200, "1;" + State.Country);
                 return;
             }
-            if (path == "/admin/settle")
-            {
-                lock (State) { Settle(); Save(); }
-                Write(context, 200, "settled");
-                return;
-            }
             string body;
             using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8)) body = reader.ReadToEnd();
             JsonObject request = Decode(body);
@@ -183,11 +178,6 @@ namespace GameServerStandIn
                     Player other;
                     if (uid == null || !State.Players.TryGetValue(uid, out other) || other.PvpInfo == null) return Fail(404);
                     return Ok(new JsonObject { ["uid"] = uid, ["nickName"] = other.Nickname, ["score"] = other.Score, ["pvpInfo"] = other.PvpInfo });
-                case "/pvp/delete/npc":     // and the NPC to delete here
-                    Player npc;
-                    if (uid == null || !State.Players.TryGetValue(uid, out npc) || !npc.Npc) return Fail(404);
-                    State.Players.Remove(uid);
-                    return Ok(new JsonObject { ["uid"] = uid });
             }
             if (!IsKnown(path)) return null;
             if (string.IsNullOrEmpty(uid)) return Fail(401);
@@ -230,8 +220,6 @@ namespace GameServerStandIn
                     if (State.Players.Any(u => u.Key != uid && string.Equals(u.Value.Nickname, name, StringComparison.OrdinalIgnoreCase))) return Fail(409);
                     me.Nickname = name;
                     return Ok(new JsonObject { ["nickName"] = name });
-                case "/get/nickname":
-                    return me.Nickname == null ? Fail(404) : Ok(new JsonObject { ["nickName"] = me.Nickname });
                 case "/set/pvpinfo":
                     if (string.IsNullOrEmpty(Str(p, "pvpInfo"))) return Fail(400);
                     me.PvpInfo = Str(p, "pvpInfo");
@@ -257,24 +245,14 @@ namespace GameServerStandIn
                     List<string> ranked = Ranked();
                     Func<string, JsonNode> rank = u => new JsonObject { ["rank"] = ranked.IndexOf(u) + 1, ["score"] = State.Players[u].Score, ["nickName"] = State.Players[u].Nickname, ["uid"] = u };
                     return Ok(new JsonObject { ["myRanking"] = rank(uid), ["ranking"] = new JsonArray(ranked.Take(RankingSize).Select(rank).ToArray()) });
-                case "/pvp/create/npc":
-                    var made = new JsonArray();
-                    foreach (JsonNode n in p["npcs"] as JsonArray ?? new JsonArray())
-                    {
-                        var o = n as JsonObject;
-                        if (o == null || Str(o, "uid") == null) continue;
-                        State.Players[Str(o, "uid")] = new Player { Npc = true, Nickname = Str(o, "nickName"), PvpInfo = Str(o, "pvpInfo"), Score = (int)Num(o, "score", DefaultScore) };
-                        made.Add(Str(o, "uid"));
-                    }
-                    return Ok(new JsonObject { ["enemys"] = made });
             }
             return null;
         }
 
         static bool IsKnown(string path)
         {
-            return new[] { "/coupon", "/data/backup", "/data/load", "/message/get", "/message/receive", "/get/userinfo", "/set/nickname", "/get/nickname",
-                "/set/pvpinfo", "/find/enemy", "/pvp/start", "/pvp/result", "/pvp/ranking", "/pvp/create/npc" }.Contains(path);
+            return new[] { "/coupon", "/data/backup", "/data/load", "/message/get", "/message/receive", "/get/userinfo", "/set/nickname",
+                "/set/pvpinfo", "/find/enemy", "/pvp/start", "/pvp/result", "/pvp/ranking" }.Contains(path);
         }
 
         Player GetPlayer(string uid)

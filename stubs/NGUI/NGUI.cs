@@ -14,8 +14,6 @@ public class UIWidget : MonoBehaviour
     public float alpha { get { return color.a; } set { color.a = value; } }
     public GameObject cachedGameObject { get { return gameObject; } }
     public Transform cachedTransform { get { return transform; } }
-
-    public virtual void MakePixelPerfect() { }
 }
 
 public class UILabel : UIWidget
@@ -57,7 +55,7 @@ public class UISprite : UIWidget
     }
 
     // Sizes the sprite to its atlas entry, padding included, when the atlas has one.
-    public override void MakePixelPerfect()
+    public void MakePixelPerfect()
     {
         UISpriteData sd = GetAtlasSprite();
         if (sd == null) return;

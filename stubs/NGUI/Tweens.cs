@@ -12,16 +12,10 @@ public class EventDelegate
 
     [SerializeField] MonoBehaviour mTarget;
     [SerializeField] string mMethodName;
-    public bool oneShot;
     Callback mCallback;
 
-    public EventDelegate() { }
     public EventDelegate(Callback call) { mCallback = call; }
     public EventDelegate(MonoBehaviour target, string methodName) { mTarget = target; mMethodName = methodName; }
-
-    public MonoBehaviour target { get { return mTarget; } }
-    public string methodName { get { return mMethodName; } }
-    public bool isValid { get { return mCallback != null || (mTarget && !string.IsNullOrEmpty(mMethodName)); } }
 
     public bool Execute()
     {
@@ -38,45 +32,25 @@ public class EventDelegate
         return mCallback != null ? mCallback.Equals(other.mCallback) : other.mCallback == null && ReferenceEquals(mTarget, other.mTarget) && mMethodName == other.mMethodName;
     }
 
-    /// <summary>Runs every delegate of the list in order; one-shot delegates are removed once run.</summary>
+    /// <summary>Runs every delegate of the list in order.</summary>
     public static void Execute(List<EventDelegate> list)
     {
         if (list == null) return;
         foreach (EventDelegate del in list.ToArray())
         {
-            if (del == null) continue;
-            if (del.oneShot) list.Remove(del);
-            del.Execute();
+            if (del != null) del.Execute();
         }
     }
 
-    public static EventDelegate Add(List<EventDelegate> list, Callback callback) { return Add(list, callback, false); }
-    public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot) { return Add(list, new EventDelegate(callback), oneShot); }
-    public static EventDelegate Add(List<EventDelegate> list, EventDelegate ev) { return Add(list, ev, ev != null && ev.oneShot); }
-
-    /// <summary>Adds the delegate unless the list already holds the same call.</summary>
-    public static EventDelegate Add(List<EventDelegate> list, EventDelegate ev, bool oneShot)
-    {
-        if (list == null || ev == null) return null;
-        foreach (EventDelegate del in list)
-            if (del != null && del.Same(ev)) return del;
-        EventDelegate copy = new EventDelegate { mTarget = ev.mTarget, mMethodName = ev.mMethodName, mCallback = ev.mCallback, oneShot = oneShot };
-        list.Add(copy);
-        return copy;
-    }
-
-    public static EventDelegate Set(List<EventDelegate> list, Callback callback)
+    /// <summary>Adds the callback unless the list already holds the same call.</summary>
+    public static EventDelegate Add(List<EventDelegate> list, Callback callback)
     {
         if (list == null) return null;
-        list.Clear();
-        return Add(list, callback);
-    }
-
-    public static void Set(List<EventDelegate> list, EventDelegate del)
-    {
-        if (list == null) return;
-        list.Clear();
-        Add(list, del);
+        EventDelegate ev = new EventDelegate(callback);
+        foreach (EventDelegate del in list)
+            if (del != null && del.Same(ev)) return del;
+        list.Add(ev);
+        return ev;
     }
 }
 
@@ -99,8 +73,6 @@ public class UITweener : MonoBehaviour
     float m_direction = 1f;
     bool m_started;
     float m_startTime;
-
-    public float tweenFactor { get { return m_factor; } }
 
     void OnDisable() { m_started = false; }
 
@@ -169,10 +141,7 @@ public class UITweener : MonoBehaviour
 
     protected virtual void OnUpdate(float factor, bool isFinished) { }
 
-    public void SetOnFinished(EventDelegate.Callback del) { EventDelegate.Set(onFinished, del); }
-    public void SetOnFinished(EventDelegate del) { EventDelegate.Set(onFinished, del); }
     public void AddOnFinished(EventDelegate.Callback del) { EventDelegate.Add(onFinished, del); }
-    public void AddOnFinished(EventDelegate del) { EventDelegate.Add(onFinished, del); }
 }
 
 public class TweenPosition : UITweener

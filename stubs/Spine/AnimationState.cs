@@ -92,12 +92,11 @@ namespace Spine
         public float TrackTime { get; set; }
         public float TimeScale { get; set; } = 1f;
         public TrackEntry Next { get; internal set; }
-        public bool IsComplete { get { return TrackTime >= Animation.Duration; } }
         public override string ToString() { return Animation.Name; }
     }
 
     /// <summary>
-    /// Plays animations on tracks. Start fires when an entry begins, End when it is replaced or cleared, Event at each event time,
+    /// Plays animations on tracks. Event fires at each event time,
     /// Complete when the animation reaches its end (each loop for a looping one). A queued entry begins when the one before it completes (plus its delay).
     /// </summary>
     public class AnimationState
@@ -105,7 +104,7 @@ namespace Spine
         public delegate void TrackEntryDelegate(TrackEntry trackEntry);
         public delegate void TrackEntryEventDelegate(TrackEntry trackEntry, Spine.Event e);
 
-        public event TrackEntryDelegate Start, End, Complete;
+        public event TrackEntryDelegate Complete;
         public event TrackEntryEventDelegate Event;
 
         readonly SkeletonData m_data;
@@ -114,7 +113,6 @@ namespace Spine
         public AnimationState(SkeletonData data) { m_data = data ?? new SkeletonData(); }
 
         public float TimeScale { get; set; } = 1f;
-        public SkeletonData Data { get { return m_data; } }
 
         public TrackEntry GetCurrent(int trackIndex) { return trackIndex >= 0 && trackIndex < m_tracks.Count ? m_tracks[trackIndex] : null; }
 
@@ -124,8 +122,7 @@ namespace Spine
             TrackEntry old = m_tracks[trackIndex];
             TrackEntry entry = new TrackEntry(trackIndex, m_data.FindAnimation(animationName), loop);
             m_tracks[trackIndex] = entry;
-            if (old != null) { old.Next = null; if (End != null) End(old); }
-            if (Start != null && m_tracks[trackIndex] == entry) Start(entry);
+            if (old != null) old.Next = null;
             return entry;
         }
 
@@ -149,20 +146,6 @@ namespace Spine
             entry.Delay = delay;
             last.Next = entry;
             return entry;
-        }
-
-        public void ClearTrack(int trackIndex)
-        {
-            TrackEntry old = GetCurrent(trackIndex);
-            if (old == null) return;
-            m_tracks[trackIndex] = null;
-            old.Next = null;
-            if (End != null) End(old);
-        }
-
-        public void ClearTracks()
-        {
-            for (int i = 0; i < m_tracks.Count; i++) ClearTrack(i);
         }
 
         /// <summary>Advances every track by delta seconds (SkeletonAnimation calls it each frame with Time.deltaTime).</summary>
@@ -199,8 +182,6 @@ namespace Spine
                 m_tracks[track] = next;
                 entry.Next = null;
                 next.Delay = 0f;
-                if (End != null) End(entry);
-                if (Start != null && m_tracks[track] == next) Start(next);
                 entry = next;
             }
         }

@@ -1,7 +1,6 @@
 // Stand-in for the Spine runtime's Unity side: SkeletonDataAsset and the SkeletonAnimation component, which plays its AnimationState on the frame loop and draws nothing.
 using System.IO;
 using System.Runtime.CompilerServices;
-using Spine;
 using UnityEngine;
 
 namespace Spine.Unity
@@ -31,7 +30,7 @@ namespace Spine.Unity
 
     /// <summary>
     /// Plays animations: Initialize builds the skeleton (skin initialSkinName) and a new state (handlers of the old one are dropped),
-    /// starting AnimationName on track 0 when set. Its animations come from skeletonDataAsset, then from its own lines in animations.
+    /// starting _animationName on track 0 when set. Its animations come from skeletonDataAsset, then from its own lines in animations.
     /// </summary>
     [RequireComponent(typeof(MeshRenderer))]
     public class SkeletonAnimation : MonoBehaviour
@@ -46,25 +45,8 @@ namespace Spine.Unity
         Spine.AnimationState m_state;
         Skeleton m_skeleton;
 
-        public bool valid { get { return m_state != null; } }
         public Spine.AnimationState state { get { if (m_state == null) Initialize(false); return m_state; } }
         public Skeleton skeleton { get { if (m_state == null) Initialize(false); return m_skeleton; } }
-
-        public string AnimationName
-        {
-            get
-            {
-                TrackEntry entry = m_state != null ? m_state.GetCurrent(0) : null;
-                return entry != null ? entry.Animation.Name : _animationName;
-            }
-            set
-            {
-                _animationName = value ?? string.Empty;
-                if (m_state == null) return;
-                if (_animationName.Length == 0) m_state.ClearTrack(0);
-                else m_state.SetAnimation(0, _animationName, loop);
-            }
-        }
 
         void Awake() { Initialize(false); }
 

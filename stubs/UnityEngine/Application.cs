@@ -6,15 +6,11 @@ using System.IO;
 namespace UnityEngine
 {
     public enum RuntimePlatform { WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
-    public enum SystemLanguage { Chinese = 6, English = 10, Italian = 21, Korean = 23, Spanish = 34, Thai = 36, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
-    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
+    public enum SystemLanguage { Chinese = 6, English = 10, Italian = 21, Korean = 23, Spanish = 34, Thai = 36, ChineseSimplified = 40, ChineseTraditional = 41 }
+    public enum NetworkReachability { NotReachable = 0, ReachableViaLocalAreaNetwork = 2 }
 
     public static class Application
     {
-        public delegate void LogCallback(string condition, string stackTrace, LogType type);
-        public static event LogCallback logMessageReceived;
-        internal static void Report(string message, string stackTrace, LogType type) => logMessageReceived?.Invoke(message, stackTrace, type);
-
         static string persistent, cache;
         static string Folder(ref string field, string leaf)
         {
@@ -29,24 +25,16 @@ namespace UnityEngine
         }
         public static string persistentDataPath => Folder(ref persistent, "persistent");
         public static string temporaryCachePath => Folder(ref cache, "cache");
-        public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
 
         // Settings a test may change; Unity reads them from the device.
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static bool isEditor => false;
-        public static string version => "1.0.6";
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
 
         /// <summary>Every URL the game asked to open, in order.</summary>
         public static readonly List<string> OpenedURLs = new List<string>();
         public static void OpenURL(string url) { OpenedURLs.Add(url); Console.WriteLine("[Application] OpenURL " + url); }
-
-        /// <summary>True once the game called Quit (the player program stops then); Frames.Reset clears it.</summary>
-        public static bool QuitRequested { get; internal set; }
-        public static void Quit() { QuitRequested = true; Frames.Quit(); }
     }
 
     public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
@@ -58,18 +46,11 @@ namespace UnityEngine
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
     }
 
-    public struct Touch
-    {
-        public int fingerId;
-        public Vector2 position;
-    }
-
-    /// <summary>Pointer state: the player program sets it (SetMouseButton, mousePosition, touches); Up/Down last one frame.</summary>
+    /// <summary>Pointer state: the player program sets it (SetMouseButton, mousePosition); Up/Down last one frame.</summary>
     public static class Input
     {
         static readonly bool[] held = new bool[3], down = new bool[3], up = new bool[3];
         public static Vector3 mousePosition { get; set; }
-        public static Touch[] touches { get; set; } = new Touch[0];
         public static bool GetMouseButton(int button) => held[button];
         public static bool GetMouseButtonDown(int button) => down[button];
         public static bool GetMouseButtonUp(int button) => up[button];
@@ -80,6 +61,6 @@ namespace UnityEngine
             (pressed ? down : up)[button] = true;
         }
         internal static void EndFrame() { Array.Clear(down, 0, 3); Array.Clear(up, 0, 3); }
-        internal static void Reset() { EndFrame(); Array.Clear(held, 0, 3); mousePosition = Vector3.zero; touches = new Touch[0]; }
+        internal static void Reset() { EndFrame(); Array.Clear(held, 0, 3); mousePosition = Vector3.zero; }
     }
 }

@@ -14,11 +14,9 @@ namespace UnityEngine
         internal static float dt, udt;
         internal static bool inFixed;
         public static float time => (float)now;
-        public static double timeAsDouble => now;
         public static float deltaTime => inFixed ? fixedDeltaTime : dt;
         public static float unscaledTime => (float)unscaledNow;
         public static float unscaledDeltaTime => udt;
-        public static float realtimeSinceStartup => (float)unscaledNow;
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; internal set; }
@@ -44,18 +42,13 @@ namespace UnityEngine
         internal static readonly List<KeyValuePair<Object, double>> destroyQueue = new List<KeyValuePair<Object, double>>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<MonoBehaviour.Invocation> invokes = new List<MonoBehaviour.Invocation>();
-        static bool inFrame, quitPending;
+        static bool inFrame;
         static double fixedAccum;
-
-        /// <summary>Called at the start of every Step, before time advances (the player feeds input here).</summary>
-        public static event Action BeforeFrame;
-        public static bool InFrame => inFrame;
 
         /// <summary>Runs one frame: time, a scene load asked for since the last frame, Start, FixedUpdate, Update, coroutines, Invoke, LateUpdate, end-of-frame coroutines, 2D trigger messages, destroys.</summary>
         public static void Step(float dt = 1f / 30f)
         {
             if (inFrame) throw new InvalidOperationException("Frames.Step called from inside a frame");
-            BeforeFrame?.Invoke();
             inFrame = true;
             try
             {
@@ -97,22 +90,20 @@ namespace UnityEngine
                 ticking.RemoveAll(c => c.destroyed || c.go.isAsset);
             }
             finally { inFrame = false; Time.inFixed = false; }
-            if (quitPending) { quitPending = false; Quit(); }
         }
 
-        /// <summary>Runs frames of dt unscaled seconds until that many seconds have passed (the last frame is shortened to fit); stops early if the game quit.</summary>
+        /// <summary>Runs frames of dt unscaled seconds until that many seconds have passed (the last frame is shortened to fit).</summary>
         public static void Run(float seconds, float dt = 1f / 30f)
         {
             if (dt <= 0) throw new ArgumentException("dt must be positive");
             int n = Math.Max(1, (int)Math.Ceiling(seconds / dt - 1e-4));
-            for (int i = 0; i < n && seconds > 0 && !Application.QuitRequested; i++)
+            for (int i = 0; i < n && seconds > 0; i++)
                 Step(i == n - 1 ? seconds - dt * (n - 1) : dt);
         }
 
         /// <summary>Sends OnApplicationQuit to every live component; the process ends after it.</summary>
         public static void Quit()
         {
-            if (inFrame) { quitPending = true; return; }
             foreach (var g in sceneObjects.ToArray())
                 if (g.Alive && g.activeInHierarchy)
                     foreach (var c in g.components.ToArray())
@@ -133,8 +124,7 @@ namespace UnityEngine
             sceneObjects.Clear(); ticking.Clear(); startQueue.Clear(); destroyQueue.Clear(); coroutines.Clear(); invokes.Clear();
             Time.now = Time.unscaledNow = 0; Time.dt = Time.udt = 0; Time.frameCount = 0;
             Time.timeScale = 1f; Time.fixedDeltaTime = 0.02f;
-            fixedAccum = 0; quitPending = false;
-            Application.QuitRequested = false;
+            fixedAccum = 0;
             Application.OpenedURLs.Clear();
             Resources.UnloadUnusedAssets();
             Input.Reset();

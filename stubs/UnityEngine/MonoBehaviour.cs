@@ -17,15 +17,6 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-    /// <summary>A yield instruction that keeps its coroutine waiting while keepWaiting is true, checked once a frame.</summary>
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public virtual void Reset() { }
-    }
-
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
@@ -133,7 +124,6 @@ namespace UnityEngine
 
         IEnumerable<Coroutine> Mine => Frames.coroutines.Where(c => ReferenceEquals(c.owner, this) && !c.done).ToList();
         public void StopCoroutine(IEnumerator routine) { foreach (var c in Mine) if (ReferenceEquals(c.routine, routine)) c.Stop(); }
-        public void StopCoroutine(Coroutine routine) { if (routine != null && ReferenceEquals(routine.owner, this)) routine.Stop(); }
         public void StopCoroutine(string methodName) { foreach (var c in Mine) if (c.method == methodName) c.Stop(); }
         public void StopAllCoroutines() { foreach (var c in Mine) c.Stop(); }
 
@@ -153,7 +143,6 @@ namespace UnityEngine
             Frames.invokes.Where(i => !i.cancelled && ReferenceEquals(i.owner, this) && (methodName == null || i.name == methodName));
         public void CancelInvoke() => CancelInvoke(null);
         public void CancelInvoke(string methodName) { foreach (var i in Pending(methodName)) i.cancelled = true; }
-        public bool IsInvoking() => Pending(null).Any();
         public bool IsInvoking(string methodName) => Pending(methodName).Any();
     }
 }

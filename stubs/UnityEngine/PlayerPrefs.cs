@@ -84,13 +84,11 @@ namespace UnityEngine
         public static void SetString(string key, string value) => Set(key, value ?? "");
         public static int GetInt(string key) => Get(key, 0);
         public static int GetInt(string key, int defaultValue) => Get(key, defaultValue);
-        public static float GetFloat(string key) => Get(key, 0f);
         public static float GetFloat(string key, float defaultValue) => Get(key, defaultValue);
         public static string GetString(string key) => Get(key, "");
         public static string GetString(string key, string defaultValue) => Get(key, defaultValue);
         public static bool HasKey(string key) { lock (gate) return Data.ContainsKey(key); }
         public static void DeleteKey(string key) { lock (gate) { if (Data.Remove(key)) Write(); } }
         public static void DeleteAll() { lock (gate) { Data.Clear(); Write(); } }
-        public static void Save() { lock (gate) Write(); }
     }
 }

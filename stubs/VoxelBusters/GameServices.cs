@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace VoxelBusters.NativePlugins
 {
-    public enum eLeaderboardTimeScope { TODAY, WEEK, ALL_TIME }
+    public enum eLeaderboardTimeScope { TODAY }
 
     public class LocalUser
     {

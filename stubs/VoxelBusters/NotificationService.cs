@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace VoxelBusters.NativePlugins
 {
-    public enum eNotificationRepeatInterval { NONE, MINUTE, HOUR, DAY, WEEK, MONTH, YEAR }
+    public enum eNotificationRepeatInterval { NONE }
 
     public class CrossPlatformNotification
     {

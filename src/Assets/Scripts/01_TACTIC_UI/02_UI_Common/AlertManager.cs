@@ -10,17 +10,8 @@ public class AlertManager : UI_Singleton<AlertManager>
 	public GameObject m_normalObject;
 	public GameObject m_warningObject;
 
-	public string LastText { get; private set; }
-	public AlertType LastType { get; private set; }
-
-	public bool IsShow {
-		get { return m_alertObject && m_alertObject.activeSelf; }
-	}
-
 	public void Show(AlertType type, string text)
 	{
-		LastType = type;
-		LastText = text;
 		Debug.Log (string.Format ("[Alert] {0}: {1}", type, text));
 
 		if (m_label)

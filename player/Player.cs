@@ -1,6 +1,7 @@
 // The start: does Unity's part for the game's classes. It builds the scenes that the code loads from their root
 // placeholder prefabs (src/Resources/Scenes/...) or root classes, runs frames, and takes the player's typed lines:
-//   tap <Class>[#n].<method> [argument]   call that public method on the live, active instance (#n: the n-th, from 0)
+//   tap <Class>[#n].<method> [argument]   call that public method on the live, active instance (#n: the n-th, from 0); refused
+//                                         when a placeholder's UIButton names it there and that button is hidden or disabled
 //   wait <seconds>                        run frames for that much time, at the pace of the clock
 //   show                                  print the scene, the open popups and the text of the active labels
 //   drag <Class>[#n] <Class>[#n][.field]  press on the first, start its drag, move the pointer onto the second, release
@@ -114,6 +115,9 @@ public static class Player
         if (index >= live.Length) throw new ArgumentException("no active " + className + (hash >= 0 ? " #" + index : ""));
         MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == (argument == null ? 0 : 1))
             ?? throw new ArgumentException("no public method " + methodName + " on " + className);
+        UIButton[] buttons = UnityEngine.Object.FindObjectsOfType<UIButton>(true).Where(b => b.onClick.Any(d => d.target == live[index] && d.methodName == methodName)).ToArray();
+        if (buttons.Length > 0 && !buttons.Any(b => b.gameObject.activeInHierarchy && (!b.GetComponent<dhUIButton>() || b.GetComponent<dhUIButton>().Enabled)))
+            throw new ArgumentException("button " + PathOf(buttons[0].transform) + " of " + className + "." + methodName + " is " + (buttons[0].gameObject.activeInHierarchy ? "disabled" : "hidden"));
         object[] args = argument == null ? new object[0] : new[] { Convert(argument, method.GetParameters()[0].ParameterType) };
         method.Invoke(live[index], args);
     }

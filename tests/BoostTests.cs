@@ -191,7 +191,8 @@ public class BoostTests : GameTest
         DateTime full = MRUser.Instance.SpeedUpEndTime;
         Assert.InRange(SecondsLeft(full), Config.MAX_SPEED_UP_COUNT * Config.SPEED_UP_SEC - 15, Config.MAX_SPEED_UP_COUNT * Config.SPEED_UP_SEC);
         Assert.False(MRUser.Instance.validSpeedUp());
-        Tap("SpeedUpPopup.onClickAD", 1.2f);
+        Assert.EndsWith("is disabled", Refused("tap SpeedUpPopup.onClickAD"));
+        Frames.Run(1.2f);
         Assert.Equal(full, MRUser.Instance.SpeedUpEndTime);
         Assert.Equal(Config.MAX_SPEED_UP_COUNT, RecordManager.Instance.Get(RecordType.WatchAD));
 
@@ -272,9 +273,9 @@ public class BoostTests : GameTest
         EnterGame();
         Tap("GameUI.onClickCarGuide", 1f);
         Tap("CarGuideLayer.onClickReward");
-        Tap("CarGuideLayer.onClickReward");
+        Assert.EndsWith("is disabled", Refused("tap CarGuideLayer.onClickReward"));
         Tap("CarGuideInventoryCell#1.onClick");
-        Tap("CarGuideLayer.onClickReward");
+        Assert.EndsWith("is disabled", Refused("tap CarGuideLayer.onClickReward"));
         Assert.Equal(CarTable.GetData(1).CollectRewardDia, Wealth.Instance.Diamond);
 
         // the rare tab: a cell per rare car shown, the first selected, nothing collected
@@ -283,7 +284,7 @@ public class BoostTests : GameTest
         Frames.Run(0.1f);
         Assert.False(popup.m_layers[0].gameObject.activeSelf);
         Assert.Equal(CarTable.GetDataWithGarageType(GarageType.Rare, true).Select(c => c.id), popup.m_layers[1].m_cells.Select(c => c.CarData.id));
-        Tap("CarGuideLayer.onClickReward");
+        Assert.EndsWith("is disabled", Refused("tap CarGuideLayer.onClickReward"));
         Assert.Equal(CarTable.GetData(1).CollectRewardDia, Wealth.Instance.Diamond);
     }
 }

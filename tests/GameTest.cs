@@ -34,6 +34,9 @@ public abstract class GameTest : IDisposable
         Frames.Run(1f);
     }
 
+    // The message of a typed line that the player refuses (e.g. a tap on a hidden or disabled button).
+    protected static string Refused(string line) => Assert.Throws<ArgumentException>(() => Player.Command(line)).Message;
+
     public void Dispose()
     {
         Frames.Reset();

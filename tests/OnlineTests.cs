@@ -147,7 +147,7 @@ public class OnlineTests : GameTest, IDisposable
 
         Tap("GameUI.onClickSetting", 0.5f);
         Assert.False(Open<SettingPopup>().m_dataLoadButton.Enabled);
-        Tap("SettingPopup.onClickLoadData", 0.5f);
+        Assert.EndsWith("is disabled", Refused("tap SettingPopup.onClickLoadData"));
         Assert.Equal(PopupType.SettingPopup, PopupUI.popupStack.Last().popupType);
     }
 

@@ -373,6 +373,9 @@ public class SettingsInfoTests : GameTest
     {
         EnterGame();
         Assert.False(GameUI.Instance.m_CheatButton.activeSelf);
+        Assert.EndsWith("is hidden", Refused("tap GameUI.onClickCheat"));
+        Frames.Run(0.5f);
+        Assert.Empty(Popups());
         Config.DEVELOPMENT = true;
         try
         {

@@ -81,7 +81,7 @@ public class ShopTests : GameTest
         Assert.False(AdvertisementStorageManager.Instance.ValidAD(ShopTable.GetData(4).AdId));
         Tap("RewardPopup.OnClickOK");
         Frames.Run(1.2f);
-        Tap("OtherShopCell#0.onClick");
+        Assert.EndsWith("is disabled", Refused("tap OtherShopCell#0.onClick"));
         Frames.Run(1.5f);
         Assert.Equal(8000, Wealth.Instance.Gold);
         Assert.Equal(PopupType.ShopPopup, Top());

@@ -145,7 +145,7 @@ public class TimeAttackTests : GameTest
         Assert.Contains("TimeAttackEnterPopup(Clone)/Floor: [0ffffc]1[-]/6", Player.Command("show"));
 
         Player.Command("tap TimeAttackEnterPopup.onClickReset");
-        Player.Command("tap TimeAttackTicketResetPopup.onClick");
+        Assert.EndsWith("is disabled", Refused("tap TimeAttackTicketResetPopup.onClick"));
         Frames.Run(1.5f);
         Assert.Equal(120 - ConfigTable.TimeAttackTicketResetPrice, Wealth.Instance.Diamond);
         Assert.Contains(PopupType.TimeAttackTicketResetPopup, Popups());

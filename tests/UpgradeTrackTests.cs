@@ -155,6 +155,9 @@ public class UpgradeTrackTests : GameTest
         Assert.Equal("MAX", Cell<TeamUpgradeCell>().m_nextValueLabel.text);
         Top<UpgradePopup>().m_menu.Select(2);
         Assert.False(Cell<PartsUpagrdeCell>().m_button.Enabled);
+        long gold = Wealth.Instance.Gold;
+        Assert.EndsWith("is disabled", Refused("tap PartsUpagrdeCell.onClick"));
+        Assert.Equal(gold, Wealth.Instance.Gold);
     }
 
     [Fact]
@@ -250,7 +253,7 @@ public class UpgradeTrackTests : GameTest
         Tap("GameUI.onClickTrack");
         Frames.Run(1f);
         TrackPopup popup = Top<TrackPopup>();
-        Tap("TrackPopup.onClickBuyTrackSlot");
+        Assert.EndsWith("is disabled", Refused("tap TrackPopup.onClickBuyTrackSlot"));
         Assert.Equal(100, Wealth.Instance.Diamond);
         Assert.Same(popup, Top<TrackPopup>());
         Assert.False(popup.m_trackSlotButton.Enabled);

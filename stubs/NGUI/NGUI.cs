@@ -144,6 +144,12 @@ public class UIInput : MonoBehaviour
     }
 }
 
+/// <summary>A button: a click calls the delegates of its onClick list.</summary>
+public class UIButton : MonoBehaviour
+{
+    public List<EventDelegate> onClick = new List<EventDelegate>();
+}
+
 public class UIRoot : MonoBehaviour
 {
     static readonly List<UIRoot> s_list = new List<UIRoot>();

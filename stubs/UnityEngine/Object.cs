@@ -59,12 +59,13 @@ namespace UnityEngine
             Array.Copy(found, arr, found.Length);
             return arr;
         }
-        public static T[] FindObjectsOfType<T>() where T : Object => Find(typeof(T)).Cast<T>().ToArray();
-        static IEnumerable<Object> Find(Type type)
+        public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType<T>(false);
+        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => Find(typeof(T), includeInactive).Cast<T>().ToArray();
+        static IEnumerable<Object> Find(Type type, bool includeInactive = false)
         {
             foreach (var g in Frames.sceneObjects.ToArray())
             {
-                if (!g.Alive || !g.activeInHierarchy) continue;
+                if (!g.Alive || !g.activeInHierarchy && !includeInactive) continue;
                 if (type.IsInstanceOfType(g)) yield return g;
                 foreach (var c in g.components.ToArray())
                     if (c.Alive && type.IsInstanceOfType(c)) yield return c;

@@ -17,6 +17,9 @@ public class EventDelegate
     public EventDelegate(Callback call) { mCallback = call; }
     public EventDelegate(MonoBehaviour target, string methodName) { mTarget = target; mMethodName = methodName; }
 
+    public MonoBehaviour target { get { return mTarget; } }
+    public string methodName { get { return mMethodName; } }
+
     public bool Execute()
     {
         if (mCallback != null) { mCallback(); return true; }

@@ -214,6 +214,7 @@ public class GarageTests : GameTest
         Assert.Empty(Popups());
         Assert.Equal(0, Wealth.Instance.Diamond);
         Assert.Equal(6, PlayerPrefs.GetInt(Config.SAVE_GARAGE_NORMAL_SLOT_KEY));
+        Assert.Equal(1, AchievementManager.Instance.Datas.First(a => a.Data.Type == AchievementType.GarageSlotPurchase).value);
         Assert.False(Slot(5).isLock);
         Assert.True(Slot(6).isLock);
     }

@@ -134,6 +134,8 @@ public class OnlineTests : GameTest, IDisposable
     public void H5_TheBackupIsRestoredAndTheGameGoesBackToTitleThenWaitsOutTheCooldown()
     {
         EnterGame(gold: 7777);
+        TrackManager.Instance.SelectTrack(2);
+        PlayerPrefs.SetFloat(Config.SAVE_GAIN_GOLD_PER_SEC, 12.5f);
         m_server.State.Players[Uid] = new GameServerStandIn.Player { Data = MRUtil.GetDataBackUp() };
         Wealth.Instance.AddGold(1000);
         Tap("GameUI.onClickSetting", 0.5f);
@@ -142,8 +144,10 @@ public class OnlineTests : GameTest, IDisposable
 
         Assert.Equal("Title", SceneManager.ActiveSceneName);
         Assert.Equal("7777", PlayerPrefs.GetString(Config.SAVE_GOLD_KEY));
+        Assert.Equal(12.5f, PlayerPrefs.GetFloat(Config.SAVE_GAIN_GOLD_PER_SEC));
         Tap("TitleUI.onClick", 1f);
         Assert.Equal(7777, Wealth.Instance.Gold);
+        Assert.Equal(2, TrackManager.Instance.selectTrack.Data.id);
 
         Tap("GameUI.onClickSetting", 0.5f);
         Assert.False(Open<SettingPopup>().m_dataLoadButton.Enabled);

@@ -419,6 +419,11 @@ public class SettingsInfoTests : GameTest
             cheat.onClickCaster();
             Assert.Equal(CasterTable.GetData(1).descript, CasterManager.Instance.m_textLabel.text);
 
+            cheat.onClickPush();
+            CrossPlatformNotification push = NPBinding.NotificationService.Scheduled.Last();
+            Assert.Equal(new[] { "title", "body" }, new[] { push.AndroidProperties.ContentTitle, push.AlertBody });
+            Assert.InRange((push.FireDate - DateTime.Now).TotalSeconds, 8, 10);
+
             cheat.onClickAllClearTimeAttack();
             Assert.Equal(16, TimeAttackLeagueManager.Instance.GetCompleteLastFloorID());
 

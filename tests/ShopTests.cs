@@ -17,6 +17,13 @@ public class ShopTests : GameTest
         return PopupUI.popupStack.Last().popupType;
     }
 
+    // a finger's tap on the purchase count's + or - button
+    static void Press(string button)
+    {
+        Tap("CountingButtonUI.onPress" + button);
+        Tap("CountingButtonUI.onRelease" + button);
+    }
+
     static void OpenShop(ShopTabMenu tab)
     {
         Player.Command("tap GameUI.onClickShop");
@@ -88,8 +95,14 @@ public class ShopTests : GameTest
 
         Tap("OtherShopCell#2.onClick");
         Assert.Equal(PopupType.PurchasePopup, Top());
-        Tap("CountingButtonUI.onPressPlus");
-        Tap("CountingButtonUI.onReleasePlus");
+        CountingButtonUI counter = UnityEngine.Object.FindObjectOfType<CountingButtonUI>();
+        counter.Set(998);
+        Press("Plus");
+        Assert.Equal(999, counter.Count);
+        counter.Set(1);
+        Press("Plus");
+        Press("Minus");
+        Press("Plus");
         Tap("PurchasePopup.onClickPurchase");
         Assert.Equal(40, Wealth.Instance.Diamond);
         Assert.Equal(200, Enumerable.Range(1, 5).Sum(t => Wealth.Instance.GetTeamBadge(t)));
@@ -118,6 +131,9 @@ public class ShopTests : GameTest
     public void E5_TheNightmareGachaCostsATenthOfItsBadgesOnceThenFullPrice()
     {
         PlayerPrefs.SetString(Config.SAVE_TEAM_BADGE_KEY, "[{\"ID\":5,\"Value\":\"40\"}]");
+        // team 1's rare garage is full: only team 5's decides
+        PlayerPrefs.SetString(Config.SAVE_CAR_KEY, "[" + string.Join(",", Enumerable.Range(0, 3).Select(i => "{\"ID\":" + (11 + i) + ",\"SlotIndex\":" + i + ",\"UniqueKey\":" + (i + 1) + ",\"StatGrade\":-1}")) + "]");
+        PlayerPrefs.SetInt(Config.SAVE_UNIQUE_KEY, 3);
         EnterGame();
         OpenShop(ShopTabMenu.Event);
         Assert.Contains("Event/m_nightmareGachaButton/m_valueLabel: 30", Player.Command("show"));

@@ -312,7 +312,7 @@ public class CarManager : DH_Singleton<CarManager>
             for (int j = 0; j < TeamTable.Datas.Count; ++j)
             {
                 int count = DH_Singleton<MRUser>.Instance.GetGarageSlotCount(GarageType.Rare, TeamTable.Datas[j].id);
-                if (teamCounts.ContainsKey(TeamTable.Datas[j].id))
+                if (TeamTable.Datas[j].id == teamID && teamCounts.ContainsKey(TeamTable.Datas[j].id))
                 {
                     if (count <= teamCounts[TeamTable.Datas[j].id])
                     {

@@ -70,7 +70,7 @@ public class CountingButtonUI : MonoBehaviour
 
 	private void minus()
 	{
-		if(Min >= m_count - Increment) {
+		if(Min > m_count - Increment) {
 			m_count = Max;
 		}else {
 			m_count = Mathf.Max(Min, m_count - Increment);
@@ -82,7 +82,7 @@ public class CountingButtonUI : MonoBehaviour
 
 	private void plus()
 	{
-		if (Max <= m_count + Increment)
+		if (Max < m_count + Increment)
 		{
 			m_count = Min;
 		}

@@ -55,7 +55,7 @@ public class GarageLayer : RHMonoBehaviour {
 				{
 					UnlockGarageSlotPopupData data = new UnlockGarageSlotPopupData(delegate()
 					{
-						MRUser.Instance.AddGarageSlot(GarageType, TeamID);
+						MRUser.Instance.AddGarageSlot(GarageType, TeamID, false);
 						Refresh();
 						slot.AnimationOpenSlotEffect();
 						SoundManager.instance.PlaySound(SoundManager.SoundType.effect, "buy");

@@ -570,7 +570,7 @@ public class MRUtil
         output.Add("SAVE_FIRST_MERGE_NIGHTMARE_CAR_KEY", PlayerPrefs.GetInt(Config.SAVE_FIRST_MERGE_NIGHTMARE_CAR_KEY, 0));
         output.Add("SAVE_PVP_OPEN_KEY", PlayerPrefs.GetInt(Config.SAVE_PVP_OPEN_KEY, 0));
         output.Add("SAVE_PVP_ENTER_KEY", PlayerPrefs.GetInt(Config.SAVE_PVP_ENTER_KEY, 0));
-        output.Add("SAVE_GAIN_GOLD_PER_SEC", PlayerPrefs.GetString(Config.SAVE_GAIN_GOLD_PER_SEC));
+        output.Add("SAVE_GAIN_GOLD_PER_SEC", PlayerPrefs.GetFloat(Config.SAVE_GAIN_GOLD_PER_SEC));
         output.Add("SAVE_GOLD_KEY", PlayerPrefs.GetString(Config.SAVE_GOLD_KEY));
         output.Add("SAVE_CASH_KEY", PlayerPrefs.GetString(Config.SAVE_CASH_KEY));
         output.Add("SAVE_TEAM_BADGE_KEY", PlayerPrefs.GetString(Config.SAVE_TEAM_BADGE_KEY));
@@ -581,7 +581,7 @@ public class MRUtil
         output.Add("SAVE_GEM_KEY", PlayerPrefs.GetString(Config.SAVE_GEM_KEY));
         output.Add("SAVE_CAR_KEY", PlayerPrefs.GetString(Config.SAVE_CAR_KEY));
         output.Add("SAVE_TRACK_KEY", PlayerPrefs.GetString(Config.SAVE_TRACK_KEY));
-        output.Add("SAVE_SELECT_TRACK_KEY", PlayerPrefs.GetString(Config.SAVE_SELECT_TRACK_KEY));
+        output.Add("SAVE_SELECT_TRACK_KEY", PlayerPrefs.GetInt(Config.SAVE_SELECT_TRACK_KEY, 1));
         output.Add("SAVE_CAR_BOX_KEY", PlayerPrefs.GetString(Config.SAVE_CAR_BOX_KEY));
         output.Add("SAVE_STORAGE_KEY", PlayerPrefs.GetString(Config.SAVE_STORAGE_KEY));
         output.Add("SAVE_DROP_CAR_BOX_TIME_KEY", PlayerPrefs.GetString(Config.SAVE_DROP_CAR_BOX_TIME_KEY));
@@ -678,7 +678,7 @@ public class MRUtil
             {
                 PlayerPrefs.SetInt(Config.SAVE_PVP_ENTER_KEY, (int)(Int64)jsonData["SAVE_PVP_ENTER_KEY"]);
             }
-            PlayerPrefs.SetString(Config.SAVE_GAIN_GOLD_PER_SEC, (string)jsonData["SAVE_GAIN_GOLD_PER_SEC"]);
+            PlayerPrefs.SetFloat(Config.SAVE_GAIN_GOLD_PER_SEC, Convert.ToSingle(jsonData["SAVE_GAIN_GOLD_PER_SEC"]));
             PlayerPrefs.SetString(Config.SAVE_GOLD_KEY, (string)jsonData["SAVE_GOLD_KEY"]);
             PlayerPrefs.SetString(Config.SAVE_CASH_KEY, (string)jsonData["SAVE_CASH_KEY"]);
             PlayerPrefs.SetString(Config.SAVE_TEAM_BADGE_KEY, (string)jsonData["SAVE_TEAM_BADGE_KEY"]);
@@ -704,7 +704,7 @@ public class MRUtil
             }
             PlayerPrefs.SetString(Config.SAVE_CAR_KEY, (string)jsonData["SAVE_CAR_KEY"]);
             PlayerPrefs.SetString(Config.SAVE_TRACK_KEY, (string)jsonData["SAVE_TRACK_KEY"]);
-            PlayerPrefs.SetString(Config.SAVE_SELECT_TRACK_KEY, (string)jsonData["SAVE_SELECT_TRACK_KEY"]);
+            PlayerPrefs.SetInt(Config.SAVE_SELECT_TRACK_KEY, (int)(Int64)jsonData["SAVE_SELECT_TRACK_KEY"]);
             PlayerPrefs.SetString(Config.SAVE_CAR_BOX_KEY, (string)jsonData["SAVE_CAR_BOX_KEY"]);
             PlayerPrefs.SetString(Config.SAVE_STORAGE_KEY, (string)jsonData["SAVE_STORAGE_KEY"]);
             PlayerPrefs.SetString(Config.SAVE_DROP_CAR_BOX_TIME_KEY, (string)jsonData["SAVE_DROP_CAR_BOX_TIME_KEY"]);

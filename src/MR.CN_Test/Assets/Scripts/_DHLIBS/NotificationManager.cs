@@ -11,6 +11,9 @@ public class NotificationManager : DH_Singleton<NotificationManager>
 
 	public void SetNotification (string ticker, string title, string body, int second)
 	{
+		VoxelBusters.NativePlugins.CrossPlatformNotification notification = CreateNotification (body, second, VoxelBusters.NativePlugins.eNotificationRepeatInterval.NONE);
+		notification.AndroidProperties.ContentTitle = title;
+		NPBinding.NotificationService.ScheduleLocalNotification (notification);
 	}
 
 	public void CancelAllNotification ()

@@ -23,10 +23,10 @@ public static class Player
         ["PvpGameLayer"] = new[] { "Scenes/UI", "Scenes/PvpGameLayer" },
     };
 
-    public static void Start(string scene = "Intro")
+    public static void Start(string scene = null)
     {
         SceneManager.SceneBuilder = Build;
-        SceneManager.LoadScene(scene);
+        SceneManager.LoadScene(scene ?? (PlayerPrefs.GetInt(Config.SAVE_INTRO_COMPLETE_KEY) == 1 ? "Title" : "Intro"));
         Frames.Step();
     }
 

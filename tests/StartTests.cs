@@ -5,7 +5,7 @@ using Xunit;
 public class StartTests : GameTest
 {
     [Fact]
-    public void ANewUserTapsFromIntroToTheGameAndFindsTheFirstCarAndTheFirstPopup()
+    public void ANewUserTapsFromIntroToTheGameAndFindsTheFirstCarAndTheFirstPopupThenStartsAtTitle()
     {
         Player.Start();
         Player.Command("tap IntroUI.onClickSkip");
@@ -20,5 +20,12 @@ public class StartTests : GameTest
         Assert.Equal(1, TrackManager.Instance.selectTrack.Data.id);
         Assert.Equal(PopupType.DataSaveLoadInfoPopup, PopupUI.popupStack[0].popupType);
         Assert.Contains("popups: DataSaveLoadInfoPopup", Player.Command("show"));
+
+        Player.Start();
+        Assert.Equal("Title", SceneManager.ActiveSceneName);
+        Player.Command("wait 1");
+        Player.Command("tap TitleUI.onClick");
+        Player.Command("wait 1");
+        Assert.Equal("Game", SceneManager.ActiveSceneName);
     }
 }

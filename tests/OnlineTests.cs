@@ -144,7 +144,7 @@ public class OnlineTests : GameTest, IDisposable
 
         Assert.Equal("Title", SceneManager.ActiveSceneName);
         Assert.Equal("7777", PlayerPrefs.GetString(Config.SAVE_GOLD_KEY));
-        Assert.Equal(12.5f, PlayerPrefs.GetFloat(Config.SAVE_GAIN_GOLD_PER_SEC));
+        Assert.Equal(12.5f, PlayerPrefs.GetFloat(Config.SAVE_GAIN_GOLD_PER_SEC, 0));
         Tap("TitleUI.onClick", 1f);
         Assert.Equal(7777, Wealth.Instance.Gold);
         Assert.Equal(2, TrackManager.Instance.selectTrack.Data.id);

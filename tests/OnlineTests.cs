@@ -155,6 +155,8 @@ public class OnlineTests : GameTest, IDisposable
     public void G1_ANewPvpPlayerPicksAFreeNicknameAndEntersThePvpScene()
     {
         m_server.State.Players["someone-else"] = new GameServerStandIn.Player { Nickname = "Taken" };
+        PlayerPrefs.SetString(Config.SAVE_PVP_TICKET_KEY, "0");
+        PlayerPrefs.SetString(Config.SAVE_USE_PVP_TICKET_TIME_KEY, DateTime.Now.AddHours(-10).ToString());
         EnterPvpGame();
         Tap("GameUI.onClickPvp", 0.5f);
         Open<NicknamePopup>().m_input.value = "Taken";
@@ -167,6 +169,11 @@ public class OnlineTests : GameTest, IDisposable
         Assert.Equal("Racer", Me.Nickname);
         Assert.Equal(PopupType.PvpEnterPopup, PopupUI.popupStack.Single().popupType);
         Assert.Equal(1, PlayerPrefs.GetInt(Config.SAVE_PVP_ENTER_KEY));
+        string lobby = Player.Command("show");
+        Assert.Contains("PvpEnterPopup(Clone)/Nickname: Racer", lobby);
+        Assert.Contains("PvpEnterPopup(Clone)/Trophy: " + Config.PVP_DEFAULT_TROPHY, lobby);
+        Assert.Contains("PvpEnterPopup(Clone)/Ticket: 5/5", lobby);
+        Assert.Matches(@"PvpEnterPopup\(Clone\)/Reset: (\d+d )?\d\d:\d\d:\d\d", lobby);
 
         Tap("PvpEnterPopup.onClickEnter", 2.5f);
         Assert.Equal("PvpGameLayer", SceneManager.ActiveSceneName);

@@ -75,7 +75,14 @@ public class SettingsInfoTests : GameTest
 
         EnterGame();
         Assert.Equal("차 구매 (0/3)", QuestUI.Instance.m_descLabel.text);
-        Assert.Equal("설정", Label(Open<SettingPopup>("GameUI.onClickSetting"), "Title"));
+        popup = Open<SettingPopup>("GameUI.onClickSetting");
+        Assert.Equal("설정", Label(popup, "Title"));
+
+        popup.m_langButtons.Select((int)LangPack.LangType.ESP);
+        Assert.Equal("Ajustes", Label(popup, "Title"));
+        Assert.Equal(new[] { "How do I play?", "Go-Kart", "Blaze", "Straight Boost" },
+            new[] { FaqTable.GetData(1).name, CarTable.GetData(1).name, CharacterTable.GetData(1).name, SkillTable.GetData(1).name });
+        Assert.StartsWith("Buy cars", FaqTable.GetData(1).descript);
     }
 
     [Fact]
@@ -125,6 +132,7 @@ public class SettingsInfoTests : GameTest
         popup.onClickCredit();
         Frames.Run(0.5f);
         Assert.Equal(new[] { PopupType.SettingPopup, PopupType.CreditPopup }, Popups());
+        Assert.Contains("CreditPopup(Clone)/Desc: Made by the design", Player.Command("show"));
 
         popup.onClickIntro();
         Frames.Run(0.5f);
@@ -189,6 +197,7 @@ public class SettingsInfoTests : GameTest
         EnterGame();
         Player.Command("tap GameUI.onClickNotice");
         Assert.Equal(new[] { PopupType.GameServiceEndNoticePopup }, Popups());
+        Assert.Contains("GameServiceEndNoticePopup(Clone)/Desc: The game's service in your region ends soon.", Player.Command("show"));
     }
 
     [Fact]
@@ -392,10 +401,13 @@ public class SettingsInfoTests : GameTest
             Assert.All(Enumerable.Range(1, 5), team => Assert.Equal(10000000, Wealth.Instance.GetTeamBadge(team)));
 
             cheat.onClickAdd10StepCar();
+            cheat.onClickDinosaur();
             cheat.onClickWeggis();
             int boxes = CarBoxManager.Instance.CarBoxs.Count;
             cheat.onClickRareBox();
             Assert.Contains(CarManager.Instance.GetCars(GarageType.Normal, 0), c => c.Data.id == 10);
+            Assert.Contains(CarManager.Instance.GetCars(GarageType.Normal, 0), c => c.Data.id == 1000);
+            Assert.NotNull(GameLayer.Instance.GetCarSprite(CarTable.GetData(1000).IngameSpriteName));
             Assert.Contains(CarManager.Instance.GetCars(CarTable.GetData(61).Type, CarTable.GetData(61).TeamID), c => c.Data.id == 61);
             Assert.Equal(boxes + 1, CarBoxManager.Instance.CarBoxs.Count);
 

@@ -46,6 +46,8 @@ public class TimeAttackTests : GameTest
     [Fact]
     public void TheLeagueOpensWithTheThirdRareCarAndItsLobbyShowsTheFloorToPlay()
     {
+        PlayerPrefs.SetString(Config.SAVE_TIME_ATTACK_TICKET_KEY, "0");
+        PlayerPrefs.SetString(Config.SAVE_USE_TIME_ATTACK_TICKET_TIME_KEY, DateTime.Now.AddHours(-10).ToString());
         EnterGame();
         Player.Command("tap GameUI.onClickTimeAttack");
         Assert.Equal(LangPack.Get("TimeAttackLockDesc"), AlertManager.Instance.LastText);
@@ -55,7 +57,10 @@ public class TimeAttackTests : GameTest
         Assert.Contains(PopupType.TimeAttackOpenPopup, Popups());
         Assert.Equal(1, PlayerPrefs.GetInt(Config.SAVE_TIME_ATTACK_OPEN_KEY));
         Player.Command("tap GameUI.onClickTimeAttack");
-        Assert.Contains("TimeAttackEnterPopup(Clone)/Floor: [0ffffc]1[-]/6", Player.Command("show"));
+        Frames.Run(0.5f);
+        string lobby = Player.Command("show");
+        Assert.Contains("TimeAttackEnterPopup(Clone)/Floor: [0ffffc]1[-]/6", lobby);
+        Assert.Contains("TimeAttackEnterPopup(Clone)/Ticket: 5/5", lobby);
         Assert.Equal(1, PlayerPrefs.GetInt(Config.SAVE_TIME_ATTACK_ENTER_KEY));
     }
 

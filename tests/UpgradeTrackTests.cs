@@ -87,13 +87,20 @@ public class UpgradeTrackTests : GameTest
     [Fact]
     public void C3_UpgradingAPartSpendsItsCurrency_AndSavesTheBuff()
     {
+        PlayerPrefs.SetString(Config.SAVE_CAR_KEY, "[{\"ID\":1,\"SlotIndex\":0,\"UniqueKey\":1,\"StatGrade\":-1}]");
         EnterGame(2500);
+        Player.Command("drag CarSlot#0 StartingPointUI");
         OpenUpgrades(2);
         Assert.Equal("Motor", Cell<PartsUpagrdeCell>().m_nameLabel.text);
         Tap("PartsUpagrdeCell.onClick");
         Assert.Equal(1500, Wealth.Instance.Gold);
         Assert.Equal(1, BuffManager.Instance.GetBuff(SkillType.Motor).EnchantLevel);
         Assert.Contains("{\"ID\":1,\"EnchantLevel\":1,", PlayerPrefs.GetString(Config.SAVE_BUFF_KEY));
+
+        float goldPerSec = GameLayer.Instance.GoldPerSec;
+        Tap("PartsUpagrdeCell#2.onClick");
+        Assert.Equal(1, BuffManager.Instance.GetBuff(SkillType.Bearing).EnchantLevel);
+        Assert.True(GameLayer.Instance.GoldPerSec > goldPerSec);
     }
 
     [Fact]
@@ -221,6 +228,9 @@ public class UpgradeTrackTests : GameTest
         Tap("TrackPopup.onClickUpgradeGold");
         Assert.Equal(700, Wealth.Instance.Gold);
         Assert.Equal(15, TrackManager.Instance.GetTrack(1).GoldValue);
+        Tap("TrackPopup.onClickUpgradeTeamBadge");
+        Assert.Equal(700, Wealth.Instance.Gold);
+        Assert.Equal(0, TrackManager.Instance.GetTrack(1).TeamBadgeLevel);
 
         TrackPopup popup = Top<TrackPopup>();
         popup.m_menu.Select(1);

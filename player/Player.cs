@@ -103,23 +103,16 @@ public static class Player
     public static void Tap(string target, string argument = null)
     {
         int dot = target.LastIndexOf('.');
-        string className = target.Substring(0, dot), methodName = target.Substring(dot + 1);
-        int index = 0, hash = className.IndexOf('#');
-        if (hash >= 0)
-        {
-            index = int.Parse(className.Substring(hash + 1));
-            className = className.Substring(0, hash);
-        }
-        Type type = Prefabs.FindType(className) ?? throw new ArgumentException("no class " + className);
-        Component[] live = UnityEngine.Object.FindObjectsOfType(type).Cast<Component>().Where(c => c.gameObject.activeInHierarchy).OrderBy(c => c.GetInstanceID()).ToArray();
-        if (index >= live.Length) throw new ArgumentException("no active " + className + (hash >= 0 ? " #" + index : ""));
+        string className = target.Substring(0, dot).Split('#')[0], methodName = target.Substring(dot + 1);
+        Component live = Live(target.Substring(0, dot));
+        Type type = Prefabs.FindType(className);
         MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == (argument == null ? 0 : 1))
             ?? throw new ArgumentException("no public method " + methodName + " on " + className);
-        UIButton[] buttons = UnityEngine.Object.FindObjectsOfType<UIButton>(true).Where(b => b.onClick.Any(d => d.target == live[index] && d.methodName == methodName)).ToArray();
+        UIButton[] buttons = UnityEngine.Object.FindObjectsOfType<UIButton>(true).Where(b => b.onClick.Any(d => d.target == live && d.methodName == methodName)).ToArray();
         if (buttons.Length > 0 && !buttons.Any(b => b.gameObject.activeInHierarchy && (!b.GetComponent<dhUIButton>() || b.GetComponent<dhUIButton>().Enabled)))
             throw new ArgumentException("button " + PathOf(buttons[0].transform) + " of " + className + "." + methodName + " is " + (buttons[0].gameObject.activeInHierarchy ? "disabled" : "hidden"));
         object[] args = argument == null ? new object[0] : new[] { Convert(argument, method.GetParameters()[0].ParameterType) };
-        method.Invoke(live[index], args);
+        method.Invoke(live, args);
     }
 
     // The pointer as NGUI and Input see it: pressed on the source, its drag started, moved onto the target over a few frames, released.

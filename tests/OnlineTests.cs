@@ -109,6 +109,9 @@ public class OnlineTests : GameTest, IDisposable
         Tap("GameUI.onClickSetting", 0.5f);
         Tap("SettingPopup.onClickCoupon", 0.5f);
         Open<CouponPopup>().m_input.value = "spring";
+        Application.internetReachability = NetworkReachability.NotReachable;
+        Tap("CouponPopup.onClick");
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         Tap("CouponPopup.onClick", 1.5f);
 
         Assert.Equal(50, Wealth.Instance.Diamond);
@@ -164,6 +167,9 @@ public class OnlineTests : GameTest, IDisposable
         EnterPvpGame();
         Tap("GameUI.onClickPvp", 0.5f);
         Open<NicknamePopup>().m_input.value = "Taken";
+        NPBinding.GameServices.Available = false;
+        Tap("NicknamePopup.onClick", 0.5f);
+        NPBinding.GameServices.Available = true;
         Tap("NicknamePopup.onClick", 0.5f);
         Assert.Equal(LangPack.Get("WarningCreateNickname"), Toast);
         Assert.Null(Me.Nickname);

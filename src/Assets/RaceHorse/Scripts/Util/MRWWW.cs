@@ -91,6 +91,8 @@ public class MRWWW : MonoBehaviour
 		if (Application.internetReachability == NetworkReachability.NotReachable)
 		{
 			UI_Singleton<AlertManager>.Instance.Show(AlertType.Normal, LangPack.Get("WarningNetworkConnectDesc"));
+			if (callback != null)
+				callback(false, null);
 			return false;
 		}
 
@@ -126,6 +128,8 @@ public class MRWWW : MonoBehaviour
 						{
 							Debug.Log("Sign-In Failed with error " + _error);
 							CommonIndicatorManager.Hide(1);
+							if (callback != null)
+								callback(false, null);
 						}
 						NPBinding.GameServices.LocalUser.Authenticate(null);
 					});
@@ -135,6 +139,9 @@ public class MRWWW : MonoBehaviour
 		}
 		else
 		{
+			CommonIndicatorManager.Hide(1);
+			if (callback != null)
+				callback(false, null);
 			return false;
 		}
 	}

@@ -95,6 +95,7 @@ public class SettingsInfoTests : GameTest
         NPBinding.GameServices.Available = false;
         popup.onClickRanking();
         Assert.Empty(NPBinding.GameServices.ReportedScores);
+        Assert.False(CommonIndicatorManager.IsShowIndicator);
 
         NPBinding.GameServices.Available = true;
         NPBinding.GameServices.LocalUser.IsAuthenticated = false;

@@ -62,6 +62,11 @@ public class TimeAttackTests : GameTest
         Assert.Contains("TimeAttackEnterPopup(Clone)/Floor: [0ffffc]1[-]/6", lobby);
         Assert.Contains("TimeAttackEnterPopup(Clone)/Ticket: 5/5", lobby);
         Assert.Equal(1, PlayerPrefs.GetInt(Config.SAVE_TIME_ATTACK_ENTER_KEY));
+
+        NPBinding.GameServices.Available = false;
+        Player.Command("tap TimeAttackEnterPopup.onClickRanking");
+        NPBinding.GameServices.Available = true;
+        Assert.False(CommonIndicatorManager.IsShowIndicator);
     }
 
     [Fact]

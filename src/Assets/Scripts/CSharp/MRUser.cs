@@ -646,6 +646,12 @@ public class MRUser : DH_Singleton<MRUser>
 
             }
         }
+        else
+        {
+            CommonIndicatorManager.Hide(1);
+            if (m_reportLeaderBoardFinishCallback != null)
+                m_reportLeaderBoardFinishCallback(false);
+        }
 
     }
 

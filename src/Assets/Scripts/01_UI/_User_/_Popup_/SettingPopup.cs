@@ -208,6 +208,10 @@ public class SettingPopup : PopupUI
                 });
             }
         }
+        else
+        {
+            CommonIndicatorManager.Hide();
+        }
     }
 
     void reposrtScroe()

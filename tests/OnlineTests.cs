@@ -273,6 +273,11 @@ public class OnlineTests : GameTest, IDisposable
         Tap("SettingPopup.onClickSaveData", 0.5f);
         Tap("CommonYesNoPopup.OnClickOK", 1.5f);
         Assert.Equal("서버와 연결 상태를 확인해주세요.", Toast);
+
+        bool? found = null;
+        MRUtil.PvpFindEnemy(1000, true, (ok, enemy) => found = ok);
+        Frames.Run(0.5f);
+        Assert.False(found ?? true);
     }
 
     [Fact]

@@ -1186,6 +1186,10 @@ public class MRUtil
                     }
                 }
             }
+            else if (finishedCallback != null)
+            {
+                finishedCallback(false, null);
+            }
         });
 
         ++m_pvpFindEnemyCount;
@@ -1248,7 +1252,7 @@ public class MRUtil
                     }
                     if (result.Get("winningStreak") != null)
                     {
-                        PvpManager.PVP_SCORE = result.GetInt("winningStreak");
+                        PvpManager.WINNIG_STREAK = result.GetInt("winningStreak");
                     }
                 }
             }

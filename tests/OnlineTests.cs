@@ -231,8 +231,10 @@ public class OnlineTests : GameTest, IDisposable
     {
         m_server.State.Players[Uid] = new GameServerStandIn.Player { Nickname = "Racer", Score = 1020 };
         m_server.Settle();
+        m_server.Send(Me, new Mail { Text = { "Hi" }, ItemType = "Gold", ItemValue = 1 });
         EnterPvpGame(null, diamonds: 5);
         Tap("GameUI.onClickPvp", 0.5f);
+        Assert.True(BadgeManager.Instance.m_messageBadgeObject.activeSelf);
         Tap("PvpEnterPopup.onClickEnter", 2.5f);
 
         var popup = Open<PvpRankingRewardPopup>();

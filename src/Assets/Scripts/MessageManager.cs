@@ -16,7 +16,7 @@ public class MessageManager : DH_Singleton<MessageManager>
     {
         get
         {
-            int count = Messages.Count - ((m_pvpRewardMessage) ? 1 : 0);
+            int count = Messages.Count;
             return 0 < count;
         }
     }
@@ -34,6 +34,7 @@ public class MessageManager : DH_Singleton<MessageManager>
                     {
                         m_loadTime = DateTime.Now;
                         m_messages.Clear();
+                        m_pvpRewardMessage = null;
                         if (json != null && json.Get("success") != null && json.GetBoolean("success") && json.Get("result") != null)
                         {
                             JSONObject result = json.GetJSONObject("result");

@@ -71,6 +71,11 @@ public class OnlineTests : GameTest, IDisposable
         Assert.Equal("market://details?id=YOUR_PACKAGE_NAME", Application.OpenedURLs.Last());
         Tap("TitleUI.onClick", 1f);
         Assert.Equal("Title", SceneManager.ActiveSceneName);
+
+        m_server.State.AndroidEnableVersion = "1.0.10";
+        Player.Start("Title");
+        Frames.Run(0.5f);
+        Assert.Equal(PopupType.UpdateAlertPopup, PopupUI.popupStack.Single().popupType);
     }
 
     [Fact]

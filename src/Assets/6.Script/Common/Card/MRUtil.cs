@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using System.Text;
 using System;
 
 public class MRUtil
@@ -519,22 +518,16 @@ public class MRUtil
 
     public static bool CheckVersion(string current, string limit)
     {
-        float currentVersion = parseVersion(current);
-        float limitVersion = parseVersion(limit);
+        Version currentVersion = parseVersion(current);
+        Version limitVersion = parseVersion(limit);
         return currentVersion >= limitVersion;
     }
 
-    private static float parseVersion(string s)
+    private static Version parseVersion(string s)
     {
-        float ver = 0;
-        if (s != null && s.Contains("."))
-        {
-            int splitIndex = s.IndexOf(".");
-            StringBuilder builder = new StringBuilder();
-            builder.Append(s.Substring(0, splitIndex + 1));
-            builder.Append(s.Substring(splitIndex + 1).Replace(".", string.Empty));
-            float.TryParse(builder.ToString(), out ver);
-        }
+        Version ver;
+        if (s == null || !Version.TryParse(s, out ver))
+            ver = new Version();
         return ver;
     }
 

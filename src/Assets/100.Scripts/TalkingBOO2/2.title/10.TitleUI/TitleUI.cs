@@ -29,6 +29,7 @@ public class TitleUI : MonoBehaviour
 			{
 				if (success)
 				{
+					valid = true;
 					if (json != null
 						&& json.Get("success") != null
 						&& json.GetBoolean("success")

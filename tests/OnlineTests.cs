@@ -128,6 +128,14 @@ public class OnlineTests : GameTest, IDisposable
     [Fact]
     public void H4_TheSaveIsBackedUpToTheServer()
     {
+        Player.Start();
+        Tap("IntroUI.onClickSkip", 1f);
+        Tap("TitleUI.onClick", 1f);
+        Tap("GameUI.onClickSetting", 0.5f);
+        Tap("SettingPopup.onClickSaveData", 0.5f);
+        Tap("CommonYesNoPopup.OnClickOK", 1.5f);
+        Assert.Contains("\"SAVE_GOLD_KEY\":\"5000\"", Me.Data);
+
         EnterGame(gold: 7777);
         Tap("GameUI.onClickSetting", 0.5f);
         Tap("SettingPopup.onClickSaveData", 0.5f);

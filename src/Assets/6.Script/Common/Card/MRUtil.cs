@@ -564,7 +564,7 @@ public class MRUtil
         output.Add("SAVE_PVP_OPEN_KEY", PlayerPrefs.GetInt(Config.SAVE_PVP_OPEN_KEY, 0));
         output.Add("SAVE_PVP_ENTER_KEY", PlayerPrefs.GetInt(Config.SAVE_PVP_ENTER_KEY, 0));
         output.Add("SAVE_GAIN_GOLD_PER_SEC", PlayerPrefs.GetFloat(Config.SAVE_GAIN_GOLD_PER_SEC, 0));
-        output.Add("SAVE_GOLD_KEY", PlayerPrefs.GetString(Config.SAVE_GOLD_KEY));
+        output.Add("SAVE_GOLD_KEY", PlayerPrefs.GetString(Config.SAVE_GOLD_KEY, "5000"));
         output.Add("SAVE_CASH_KEY", PlayerPrefs.GetString(Config.SAVE_CASH_KEY));
         output.Add("SAVE_TEAM_BADGE_KEY", PlayerPrefs.GetString(Config.SAVE_TEAM_BADGE_KEY));
         output.Add("SAVE_TIME_ATTACK_TICKET_KEY", PlayerPrefs.GetString(Config.SAVE_TIME_ATTACK_TICKET_KEY));

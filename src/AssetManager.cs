@@ -1,6 +1,7 @@
 using UnityEngine;
 
 using System.IO;
+using System.IO.Compression;
 using System.Text;
 using System.Collections;
 using System.Collections.Generic;
@@ -257,6 +258,7 @@ public class AssetManager : MonoBehaviour
                         if ("prefab_unit" == assetRef.assetName)
                         {
                             string unpackingPath = Path.Combine(m_assetPath, assetRef.assetName);
+                            ZipFile.ExtractToDirectory(fullPath.ToString(), unpackingPath, true);
                             PlayerPrefsManager.IsUnzipUnitAsset = true;
 
                             string[] assetFiles = Directory.GetFiles(unpackingPath);
@@ -302,7 +304,7 @@ public class AssetManager : MonoBehaviour
 				{
 					string unpackingPath = Path.Combine(m_assetPath, assetRef.assetName);
 					
-					if(PlayerPrefsManager.IsUnzipUnitAsset == false)
+					if(PlayerPrefsManager.IsUnzipUnitAsset == false || !Directory.Exists(unpackingPath))
 					{
 						//언패킹된 게 없다면 삭제해야됨
 						if(Directory.Exists(unpackingPath))
@@ -314,6 +316,7 @@ public class AssetManager : MonoBehaviour
 							}
 						}
 						
+						ZipFile.ExtractToDirectory(fullPath.ToString(), unpackingPath, true);
 						PlayerPrefsManager.IsUnzipUnitAsset = true;
 					}
 					

@@ -199,7 +199,7 @@ public class HttpManager : MonoBehaviour {
         WWWForm wwwForm;
         WWW www;
 
-        if (null != queue.param || null != queue.paramBytes || null != queue.bytes)
+        if (Method.Post == queue.Method && (null != queue.param || null != queue.paramBytes || null != queue.bytes))
         {
             wwwForm = new WWWForm();
             if (null != queue.paramBytes)
@@ -231,11 +231,20 @@ public class HttpManager : MonoBehaviour {
             else
             {
                 Log.i(Log.Category.Http, "[HttpManager->_download_7] queue:" + queue + " wwwForm.data : " + wwwForm.data);
-                www = new WWW(url, wwwForm.data, GetHeader());
+                Dictionary<string, string> header = GetHeader();
+                header["Content-Type"] = wwwForm.headers["Content-Type"];
+                www = new WWW(url, wwwForm.data, header);
             }
         }
         else
         {
+            if (null != queue.param)
+            {
+                foreach (KeyValuePair<string, string> pair in queue.param)
+                {
+                    url += (url.Contains("?") ? "&" : "?") + WWW.EscapeURL(pair.Key) + "=" + WWW.EscapeURL(pair.Value);
+                }
+            }
             www = new WWW(url, (byte[])null, GetHeader());
         }
 
@@ -246,7 +255,6 @@ public class HttpManager : MonoBehaviour {
             now = DateTime.Now.Ticks / 10000;
             if ((now - queue.loadTime) > HttpTimeout)
             {
-                www.Dispose();
                 isTimeout = true;
             }
             yield return null;
@@ -277,6 +285,10 @@ public class HttpManager : MonoBehaviour {
             else if (isTimeout)
             {
                 status = HttpStatus.Timeout;
+            }
+            else
+            {
+                status = HttpStatus.Unknown;
             }
         }
         else

@@ -29,7 +29,7 @@ public static class ResourcesManager
         }
         if ( !atlas )
         {
-            atlas = Resources.CreatePrefab( name ).AddComponent<UIAtlas>();
+            atlas = new GameObject( name ).AddComponent<UIAtlas>();
         }
 
         m_atlases[name] = atlas;

@@ -255,10 +255,7 @@ namespace CytaVan
             }
 
             // 무결성 체크를 위한 값을 저장한다.
-            if( NotifyEvent.bEnable )
-            {
-                SetIntegrityCheckValue( nIndex );
-            }
+            SetIntegrityCheckValue( nIndex );
 
             return true;
         }

@@ -608,7 +608,7 @@ public class MRUser : DH_Singleton<MRUser>
         {
             PlayerPrefs.SetFloat(Config.SAVE_GAIN_GOLD_PER_SEC, v);
         }
-        HighGoldPerSec = v;
+        LoadHighGoldPerSec();
     }
     public void ReportLeaderBoard(string leaderboardID, int score, Action<bool> finishCallback)
     {

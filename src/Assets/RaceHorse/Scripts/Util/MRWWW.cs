@@ -194,6 +194,7 @@ public class MRWWW : MonoBehaviour
 		{
 			Debug.LogError("web.error=" + web.error);
 
+			web.Dispose();
 			if (callback != null)
 				callback(false, null);
 
@@ -203,6 +204,7 @@ public class MRWWW : MonoBehaviour
 
 		byte[] decryptResult = null;
 		string text = web.text;
+		web.Dispose();
 		bool isBase64String = Util.IsValidBase64String(text);
 		try
 		{
@@ -303,5 +305,6 @@ public class MRWWW : MonoBehaviour
 
 		if (callback != null)
 			callback(www.text.Length > 1, www.text);
+		www.Dispose();
 	}
 }

@@ -71,6 +71,11 @@ public class OnlineTests : GameTest, IDisposable
         Assert.Equal("market://details?id=YOUR_PACKAGE_NAME", Application.OpenedURLs.Last());
         Tap("TitleUI.onClick", 1f);
         Assert.Equal("Title", SceneManager.ActiveSceneName);
+
+        m_server.State.AndroidEnableVersion = "1.0.10";
+        Player.Start("Title");
+        Frames.Run(0.5f);
+        Assert.Equal(PopupType.UpdateAlertPopup, PopupUI.popupStack.Single().popupType);
     }
 
     [Fact]
@@ -109,6 +114,9 @@ public class OnlineTests : GameTest, IDisposable
         Tap("GameUI.onClickSetting", 0.5f);
         Tap("SettingPopup.onClickCoupon", 0.5f);
         Open<CouponPopup>().m_input.value = "spring";
+        Application.internetReachability = NetworkReachability.NotReachable;
+        Tap("CouponPopup.onClick");
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         Tap("CouponPopup.onClick", 1.5f);
 
         Assert.Equal(50, Wealth.Instance.Diamond);
@@ -120,6 +128,14 @@ public class OnlineTests : GameTest, IDisposable
     [Fact]
     public void H4_TheSaveIsBackedUpToTheServer()
     {
+        Player.Start();
+        Tap("IntroUI.onClickSkip", 1f);
+        Tap("TitleUI.onClick", 1f);
+        Tap("GameUI.onClickSetting", 0.5f);
+        Tap("SettingPopup.onClickSaveData", 0.5f);
+        Tap("CommonYesNoPopup.OnClickOK", 1.5f);
+        Assert.Contains("\"SAVE_GOLD_KEY\":\"5000\"", Me.Data);
+
         EnterGame(gold: 7777);
         Tap("GameUI.onClickSetting", 0.5f);
         Tap("SettingPopup.onClickSaveData", 0.5f);
@@ -164,6 +180,9 @@ public class OnlineTests : GameTest, IDisposable
         EnterPvpGame();
         Tap("GameUI.onClickPvp", 0.5f);
         Open<NicknamePopup>().m_input.value = "Taken";
+        NPBinding.GameServices.Available = false;
+        Tap("NicknamePopup.onClick", 0.5f);
+        NPBinding.GameServices.Available = true;
         Tap("NicknamePopup.onClick", 0.5f);
         Assert.Equal(LangPack.Get("WarningCreateNickname"), Toast);
         Assert.Null(Me.Nickname);
@@ -225,8 +244,10 @@ public class OnlineTests : GameTest, IDisposable
     {
         m_server.State.Players[Uid] = new GameServerStandIn.Player { Nickname = "Racer", Score = 1020 };
         m_server.Settle();
+        m_server.Send(Me, new Mail { Text = { "Hi" }, ItemType = "Gold", ItemValue = 1 });
         EnterPvpGame(null, diamonds: 5);
         Tap("GameUI.onClickPvp", 0.5f);
+        Assert.True(BadgeManager.Instance.m_messageBadgeObject.activeSelf);
         Tap("PvpEnterPopup.onClickEnter", 2.5f);
 
         var popup = Open<PvpRankingRewardPopup>();
@@ -267,6 +288,11 @@ public class OnlineTests : GameTest, IDisposable
         Tap("SettingPopup.onClickSaveData", 0.5f);
         Tap("CommonYesNoPopup.OnClickOK", 1.5f);
         Assert.Equal("서버와 연결 상태를 확인해주세요.", Toast);
+
+        bool? found = null;
+        MRUtil.PvpFindEnemy(1000, true, (ok, enemy) => found = ok);
+        Frames.Run(0.5f);
+        Assert.False(found ?? true);
     }
 
     [Fact]

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using System.Text;
 using System;
 
 public class MRUtil
@@ -519,22 +518,16 @@ public class MRUtil
 
     public static bool CheckVersion(string current, string limit)
     {
-        float currentVersion = parseVersion(current);
-        float limitVersion = parseVersion(limit);
+        Version currentVersion = parseVersion(current);
+        Version limitVersion = parseVersion(limit);
         return currentVersion >= limitVersion;
     }
 
-    private static float parseVersion(string s)
+    private static Version parseVersion(string s)
     {
-        float ver = 0;
-        if (s != null && s.Contains("."))
-        {
-            int splitIndex = s.IndexOf(".");
-            StringBuilder builder = new StringBuilder();
-            builder.Append(s.Substring(0, splitIndex + 1));
-            builder.Append(s.Substring(splitIndex + 1).Replace(".", string.Empty));
-            float.TryParse(builder.ToString(), out ver);
-        }
+        Version ver;
+        if (s == null || !Version.TryParse(s, out ver))
+            ver = new Version();
         return ver;
     }
 
@@ -571,7 +564,7 @@ public class MRUtil
         output.Add("SAVE_PVP_OPEN_KEY", PlayerPrefs.GetInt(Config.SAVE_PVP_OPEN_KEY, 0));
         output.Add("SAVE_PVP_ENTER_KEY", PlayerPrefs.GetInt(Config.SAVE_PVP_ENTER_KEY, 0));
         output.Add("SAVE_GAIN_GOLD_PER_SEC", PlayerPrefs.GetFloat(Config.SAVE_GAIN_GOLD_PER_SEC, 0));
-        output.Add("SAVE_GOLD_KEY", PlayerPrefs.GetString(Config.SAVE_GOLD_KEY));
+        output.Add("SAVE_GOLD_KEY", PlayerPrefs.GetString(Config.SAVE_GOLD_KEY, "5000"));
         output.Add("SAVE_CASH_KEY", PlayerPrefs.GetString(Config.SAVE_CASH_KEY));
         output.Add("SAVE_TEAM_BADGE_KEY", PlayerPrefs.GetString(Config.SAVE_TEAM_BADGE_KEY));
         output.Add("SAVE_TIME_ATTACK_TICKET_KEY", PlayerPrefs.GetString(Config.SAVE_TIME_ATTACK_TICKET_KEY));
@@ -1186,6 +1179,10 @@ public class MRUtil
                     }
                 }
             }
+            else if (finishedCallback != null)
+            {
+                finishedCallback(false, null);
+            }
         });
 
         ++m_pvpFindEnemyCount;
@@ -1248,7 +1245,7 @@ public class MRUtil
                     }
                     if (result.Get("winningStreak") != null)
                     {
-                        PvpManager.PVP_SCORE = result.GetInt("winningStreak");
+                        PvpManager.WINNIG_STREAK = result.GetInt("winningStreak");
                     }
                 }
             }

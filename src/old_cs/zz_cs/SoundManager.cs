@@ -328,6 +328,10 @@ public class SoundManager : MonoBehaviour
             SoundObject soundObj = activeInfo.activeSoundObjList[activeInfo.index];
             soundObj.PlaySound( clip, () =>
             {
+                if ( activeInfo.activeSoundObjList.IndexOf( soundObj ) <= activeInfo.index && activeInfo.index > 0 )
+                {
+                    --activeInfo.index;
+                }
                 activeInfo.activeSoundObjList.Remove( soundObj );
                 m_soundObjectPool.Enqueue( soundObj );
             }, m_effectVolume, isLoop );
@@ -374,6 +378,10 @@ public class SoundManager : MonoBehaviour
             SoundObject soundObj = activeInfo.activeSoundObjList[activeInfo.index];
             soundObj.PlaySound( clip, () =>
             {
+                if ( activeInfo.activeSoundObjList.IndexOf( soundObj ) <= activeInfo.index && activeInfo.index > 0 )
+                {
+                    --activeInfo.index;
+                }
                 activeInfo.activeSoundObjList.Remove( soundObj );
                 m_soundObjectPool.Enqueue( soundObj );
             }, m_effectVolume, isLoop );

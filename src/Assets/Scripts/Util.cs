@@ -241,7 +241,7 @@ public class Util
 		for (int i=min; i<max; i++)
 		{
 			int resultRange = r.Next(0, (max-min));
-			str1 = str1+source[i+resultRange];
+			str1 = str1+source[min+resultRange];
 		}
 
 		return str1;

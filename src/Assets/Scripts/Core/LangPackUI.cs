@@ -22,7 +22,7 @@ public class LangPackUI : MonoBehaviour
         }
         else
         {
-            if (isChangeUpper)
+            if (isChangeUpper && LangPack.fonts.ContainsKey("Title"))
             {
                 return LangPack.fonts["Title"];
             }

@@ -62,6 +62,12 @@ public class TimeAttackTests : GameTest
         Assert.Contains("TimeAttackEnterPopup(Clone)/Floor: [0ffffc]1[-]/6", lobby);
         Assert.Contains("TimeAttackEnterPopup(Clone)/Ticket: 5/5", lobby);
         Assert.Equal(1, PlayerPrefs.GetInt(Config.SAVE_TIME_ATTACK_ENTER_KEY));
+
+        // at midnight the reset timer counts to the next one
+        UnityEngine.Object.FindObjectOfType<TimeAttackEnterPopup>().m_resetTimerUI.startTimer(DateTime.Now.AddSeconds(0.5));
+        Frames.Run(1.5f);
+        lobby = Player.Command("show");
+        Assert.Matches(@"TimeAttackEnterPopup\(Clone\)/ResetTimer: \d\d:\d\d:\d\d", lobby);
     }
 
     [Fact]

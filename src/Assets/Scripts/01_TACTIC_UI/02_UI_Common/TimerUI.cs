@@ -114,8 +114,10 @@ public class TimerUI : MonoBehaviour {
 	/// <param name="timeRate">시간 간격. 기본 1초.</param>
 	public void startTimer(TimeDelegate timeFunc, float timeRate = 1000f) {
 		m_isPlay = true;
+		m_isFinish = false;
 		m_timeFunc = timeFunc;
 		m_timeRate = timeRate;
+		type = Type.None;
 	}
 	
 	/// <summary>
@@ -125,8 +127,11 @@ public class TimerUI : MonoBehaviour {
 	/// <param name="timeRate">시간 간격</param>
 	public void startTimer(float time, float timeRate = 1f) {
 		m_isPlay = true;
+		m_isFinish = false;
 		m_time = time;
 		m_timeRate = timeRate;
+		m_timeFunc = null;
+		type = Type.None;
 	}
 	
 	/// <summary>
@@ -137,6 +142,7 @@ public class TimerUI : MonoBehaviour {
 	public void startTimer(DateTime endDt, float timeRate = 1f) {
 		m_endDateTime = endDt;
 		m_isPlay = true;
+		m_isFinish = false;
 		m_timeRate = timeRate;
 		type = Type.EndDateTime;
 	}
@@ -184,7 +190,7 @@ public class TimerUI : MonoBehaviour {
 			if(type == Type.EndDateTime) {
 				TimeSpan timespan = (m_endDateTime - DateTime.Now);
 
-				m_time = (int)timespan.TotalSeconds;
+				m_time = (float)timespan.TotalSeconds;
 
 			} else {			
 				if(null != m_timeFunc) {

@@ -36,6 +36,9 @@ public class GarageTests : GameTest
         EnterGame(gold: 5000);
         int price = RecordManager.Instance.CarPurchasePrice;
 
+        GameObject wealthBar = UnityEngine.Object.FindObjectOfType<WealthUI>().gameObject;
+        wealthBar.SetActive(false);
+        wealthBar.SetActive(true);
         Player.Command("tap GameUI.onClickBuyCar");
 
         Assert.Equal(5000 - price, Wealth.Instance.Gold);
@@ -44,6 +47,8 @@ public class GarageTests : GameTest
         Assert.Equal((5000 - price).ToString(), PlayerPrefs.GetString(Config.SAVE_GOLD_KEY));
         Assert.Contains("\"ID\":1,\"SlotIndex\":1", PlayerPrefs.GetString(Config.SAVE_CAR_KEY));
         Assert.Equal(RecordManager.Instance.CarPurchasePrice, PlayerPrefs.GetInt(Config.SAVE_CAR_PURCHASE_PRICE_KEY));
+        Frames.Run(1.5f);
+        Assert.Contains("Wealth/m_goldValueLabel: " + (5000 - price).ToString("#,##0"), Player.Command("show"));
     }
 
     [Fact]
@@ -52,6 +57,8 @@ public class GarageTests : GameTest
         GarageHolds(1, 1);
         PlayerPrefs.SetInt(Config.SAVE_PLAYER_EXP_KEY, 9);
         EnterGame();
+        GameUI.Instance.m_playerThumbnailUI.gameObject.SetActive(false);
+        GameUI.Instance.m_playerThumbnailUI.gameObject.SetActive(true);
 
         Player.Command("drag CarSlot#1 CarSlot#0");
 
@@ -61,7 +68,9 @@ public class GarageTests : GameTest
         Assert.Contains("[{\"ID\":2,\"SlotIndex\":0", PlayerPrefs.GetString(Config.SAVE_CAR_KEY));
         Frames.Run(4f);
         Assert.Equal(new[] { PopupType.PlayerLevelUPPopup }, Popups());
-        Assert.Contains("Garage/L0 cars: 2 - - - - lock", Player.Command("show"));
+        string screen = Player.Command("show");
+        Assert.Contains("Garage/L0 cars: 2 - - - - lock", screen);
+        Assert.Contains("m_playerThumbnailUI/m_levelLabel: 1", screen);
     }
 
     [Fact]

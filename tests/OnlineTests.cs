@@ -178,6 +178,17 @@ public class OnlineTests : GameTest, IDisposable
         Assert.Contains("PvpEnterPopup(Clone)/Trophy: " + Config.PVP_DEFAULT_TROPHY, lobby);
         Assert.Contains("PvpEnterPopup(Clone)/Ticket: 5/5", lobby);
         Assert.Matches(@"PvpEnterPopup\(Clone\)/Reset: (\d+d )?\d\d:\d\d:\d\d", lobby);
+        // the trophy and ticket counters hidden and shown again follow the score and a used ticket
+        foreach (string counter in new[] { "Trophy", "Ticket" })
+        {
+            Open<PvpEnterPopup>().transform.Find(counter).gameObject.SetActive(false);
+            Open<PvpEnterPopup>().transform.Find(counter).gameObject.SetActive(true);
+        }
+        PvpManager.PVP_SCORE = Config.PVP_DEFAULT_TROPHY + 20;
+        Wealth.Instance.UsePvpTicket(1);
+        lobby = Player.Command("show");
+        Assert.Contains("PvpEnterPopup(Clone)/Trophy: " + (Config.PVP_DEFAULT_TROPHY + 20), lobby);
+        Assert.Contains("PvpEnterPopup(Clone)/Ticket: 4/5", lobby);
 
         Tap("PvpEnterPopup.onClickEnter", 2.5f);
         Assert.Equal("PvpGameLayer", SceneManager.ActiveSceneName);

@@ -63,10 +63,15 @@ public class TimeAttackTests : GameTest
         Assert.Contains("TimeAttackEnterPopup(Clone)/Ticket: 5/5", lobby);
         Assert.Equal(1, PlayerPrefs.GetInt(Config.SAVE_TIME_ATTACK_ENTER_KEY));
 
-        // at midnight the reset timer counts to the next one
+        // the ticket counter hidden and shown again follows a used ticket; at midnight the reset timer counts to the next one
+        GameObject ticket = UnityEngine.Object.FindObjectOfType<TimeAttackTicketUI>().gameObject;
+        ticket.SetActive(false);
+        ticket.SetActive(true);
+        Wealth.Instance.UseTimeAttackTicket(1);
         UnityEngine.Object.FindObjectOfType<TimeAttackEnterPopup>().m_resetTimerUI.startTimer(DateTime.Now.AddSeconds(0.5));
         Frames.Run(1.5f);
         lobby = Player.Command("show");
+        Assert.Contains("TimeAttackEnterPopup(Clone)/Ticket: 4/5", lobby);
         Assert.Matches(@"TimeAttackEnterPopup\(Clone\)/ResetTimer: \d\d:\d\d:\d\d", lobby);
     }
 

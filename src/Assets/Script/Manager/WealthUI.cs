@@ -34,7 +34,7 @@ public class WealthUI : MonoBehaviour
 		Wealth.Instance.ChangeGem += Instance_ChangeGem;
 	}
 
-	void OnDisable()
+	void OnDestroy()
 	{
 		Wealth.Instance.ChangeGold -= Instance_ChangeGold;
 		Wealth.Instance.ChangeDiamond -= Instance_ChangeDiamond;

@@ -10,7 +10,7 @@ public class TimeAttackTicketUI : RHMonoBehaviour
 	public Vector3 m_normalPosition = Vector3.zero;
 	public Vector3 m_timerPosition = Vector3.zero;
 
-	void Start()
+	void OnEnable()
 	{
 		Wealth.Instance.ChangeTimeAttackTicket +=Instance_ChangeTimeAttackTicket;
 		if (m_timerUI)

@@ -10,7 +10,7 @@ public class PlayerThumbnailUI : MonoBehaviour {
         MRUser.Instance.OnChangeExp += Instance_OnChangeExp;
     }
 
-    void OnDisable()
+    void OnDestroy()
     {
         MRUser.Instance.OnChangeExp -= Instance_OnChangeExp;
     }

@@ -3,7 +3,7 @@ using UnityEngine;
 public class PvpMyTrophyUI : MonoBehaviour {
     public UILabel m_label;
 
-    void Start()
+    void OnEnable()
     {
         PvpManager.OnChangePvpScore += MRUser_OnChangePvpScore;
         MRUser_OnChangePvpScore();

@@ -9,7 +9,7 @@ public class PvpTicketUI : RHMonoBehaviour {
     public Vector3 m_normalPosition = Vector3.zero;
     public Vector3 m_timerPosition = Vector3.zero;
 
-    void Start()
+    void OnEnable()
     {
         Wealth.Instance.ChangePvpTicket += Instance_ChangePvpTicket;
 

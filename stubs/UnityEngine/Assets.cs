@@ -65,6 +65,11 @@ namespace UnityEngine
                 ((position.y - rect.y * Screen.height) / pixelHeight - 0.5f) * 2f * orthographicSize, position.z);
             return transform.position + transform.rotation * p;
         }
+
+        public Vector3 ViewportToWorldPoint(Vector3 position)
+        {
+            return ScreenToWorldPoint(new Vector3((rect.x + position.x * rect.width) * Screen.width, (rect.y + position.y * rect.height) * Screen.height, position.z));
+        }
     }
 
     public class Animation : Behaviour, System.Collections.IEnumerable

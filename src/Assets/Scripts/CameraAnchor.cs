@@ -45,7 +45,7 @@ public class CameraAnchor : RHMonoBehaviour
                 pt.x = 1;
             }
 
-            cacheTransform.position = pt;
+            cacheTransform.position = m_camera.ViewportToWorldPoint(pt * 0.5f + new Vector3(0.5f, 0.5f, 0f));
         }       
     }
     #endregion

@@ -77,7 +77,10 @@ public class RouletteObject : RHMonoBehaviour
 	{
 		if(isPaused)
 		{
-			m_eventSystem.enabled = false;
+			if(m_eventSystem)
+			{
+				m_eventSystem.enabled = false;
+			}
 			isPaused = false;
 		}
 
@@ -96,7 +99,7 @@ public class RouletteObject : RHMonoBehaviour
 		
 
 			Quaternion rot = cacheTransform.localRotation;
-			rot.z += ((currTouchPoint.y - m_touchPoint.y) * Time.fixedDeltaTime * m_speed * 0.1f * UI_Singleton<UIManager>.Instance.getRatioValue());
+			rot *= Quaternion.Euler(0f, 0f, (currTouchPoint.y - m_touchPoint.y) * Time.fixedDeltaTime * m_speed * 0.1f * UI_Singleton<UIManager>.Instance.getRatioValue());
 			cacheTransform.localRotation = rot;
 			m_touchPoint = currTouchPoint;
 		}

@@ -587,7 +587,7 @@ public class Util
 	//////////////////////////////////////////////////////////////////////////
 	public static void SendMail(string address, string subject, string body)
 	{
-		Application.OpenURL("mailto:"+address+"?subject="+subject+"&body="+body);
+		Application.OpenURL("mailto:"+address+"?subject="+Uri.EscapeDataString(subject)+"&body="+Uri.EscapeDataString(body));
 	}
 
 	//////////////////////////////////////////////////////////////////////////
@@ -751,7 +751,7 @@ public class Util
 
 	public static string MD5(string str)
 	{
-		Byte[] bytes = Encoding.ASCII.GetBytes(str);
+		Byte[] bytes = Encoding.UTF8.GetBytes(str);
 		return MD5(bytes);
 	}
 
@@ -839,9 +839,9 @@ public class Util
 
 		foreach(string str in tokens)
 		{
-			string[] tokens2 = str.Split('=');
+			string[] tokens2 = str.Split(new char[] {'='}, 2);
 
-			m_response_data.Add(tokens2[0], tokens2[1]);
+			m_response_data[tokens2[0]] = tokens2.Length > 1 ? tokens2[1] : string.Empty;
 		}
 	}
 

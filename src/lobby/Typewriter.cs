@@ -55,6 +55,7 @@ public class Typewriter : MonoBehaviour
         {
             m_label.text = wholeText;
         }
+        currentIndex = wholeText.Length;
     }
     public void Reset()
     {

@@ -13,9 +13,9 @@ public class CheckBoxItem : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		if(isStartCheck)
+		if(isStartCheck && m_checkBoxTools)
         {
-            onClickButton();
+            m_checkBoxTools.onSelect( this );
         }
 	}
 	

@@ -27,6 +27,7 @@ public class dhFadeManager : MonoBehaviour {
 			currentTime += Time.deltaTime;
 			yield return null;
 		}
+		m_texture.color = new Color(m_texture.color.r ,m_texture.color.g ,m_texture.color.b , from);
 		onFinish();
 	}
 	

@@ -28,13 +28,13 @@ public class dhHorizontalLabelAlign : MonoBehaviour {
 		}
 		pos -= Margin;
 		
-		if(side == Side.Center)
+		if(side != Side.Left)
 		{
 			
 			for(int i = 0 ; i < m_labels.Length ; ++i)
 			{
 				Vector3 v = m_labels[i].cachedTransform.localPosition;
-				v.x -= pos * 0.5f;
+				v.x -= pos * 0.5f * (int)side;
 				m_labels[i].cachedTransform.localPosition = v;
 			}
 		}

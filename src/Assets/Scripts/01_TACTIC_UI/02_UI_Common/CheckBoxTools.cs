@@ -22,6 +22,7 @@ public class CheckBoxTools : MonoBehaviour {
 		for ( int i = 0; i < m_checkBoxItems.Length; ++i ) 
 		{
 			if( i == index ) {
+				m_selectItem = m_checkBoxItems[i];
 				m_checkBoxItems[i].Select();
 			}
 			else {

@@ -95,7 +95,7 @@ public class RewardPopup : PopupUI
             {
                 if (m_valueLabel)
                 {
-                    m_valueLabel.text = string.Format("{0:#,##0}", rewardPopupData.value);
+                    m_valueLabel.text = long.TryParse(rewardPopupData.value, out long amount) ? string.Format("{0:#,##0}", amount) : rewardPopupData.value;
                 }
 
                 Util.SetUISpriteFileName(m_iconSprite, rewardPopupData.icon);

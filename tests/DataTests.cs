@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -14,15 +15,29 @@ public class DataTests : GameTest
             .Where(t => !t.IsAbstract && (t.IsSubclassOf(typeof(Lorneren.DataTable)) || t.IsSubclassOf(typeof(Lorneren.DataTableSingle))))
             .ToList();
         Assert.Equal(24, tables.Count);
-        foreach (Type type in tables)
+        // a device whose language writes decimals with a comma reads the tables' dot decimals alike
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
         {
-            PropertyInfo datas = type.GetProperty("Datas", BindingFlags.Public | BindingFlags.Static);
-            if (datas != null)
-                ((IList)datas.GetValue(null)).Clear();
-            type.GetMethod("loadDatas").Invoke(Activator.CreateInstance(type), null);
-            if (datas != null)
-                Assert.True(((IList)datas.GetValue(null)).Count > 0, type.Name);
+            foreach (Type type in tables)
+            {
+                PropertyInfo datas = type.GetProperty("Datas", BindingFlags.Public | BindingFlags.Static);
+                if (datas != null)
+                    ((IList)datas.GetValue(null)).Clear();
+                type.GetMethod("loadDatas").Invoke(Activator.CreateInstance(type), null);
+                if (datas != null)
+                    Assert.True(((IList)datas.GetValue(null)).Count > 0, type.Name);
+            }
+            Assert.Equal(190.5f, new CarStatData(new JSONObject("{\"BaseSpeed\": \"190.5/200\"}")).GetBaseSpeed(0));
         }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+        Assert.Equal(0.1f, ConfigTable.MergeRareCarRates[0]);
+        Assert.All(RewardPoolTable.Datas.Where(d => d.RewardRates != null), d => Assert.Equal(1f, d.RewardRates.Sum(), 3));
+        Assert.All(CarBoxTable.Datas, d => Assert.Equal(1f, d.BaseRewardCarRates.Sum(), 3));
         Assert.Equal(ConfigTable.MergeRareCarIds.Length, ConfigTable.MergeRareCarRates.Length);
         Assert.All(CarTable.Datas.Where(c => c.TeamID > 0), c => Assert.NotNull(TeamTable.GetData(c.TeamID)));
     }

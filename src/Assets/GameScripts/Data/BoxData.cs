@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 public class CarBoxData : RHEntity
@@ -50,7 +51,7 @@ public class CarBoxData : RHEntity
                 for (int i = 0; i < rates.Length; ++i)
                 {
                     float rate = 0f;
-                    float.TryParse(rates[i], out rate);
+                    float.TryParse(rates[i], NumberStyles.Float, CultureInfo.InvariantCulture, out rate);
                     BaseRewardCarRates[i] = rate;
                 }
             }

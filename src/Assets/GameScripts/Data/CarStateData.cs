@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 public class CarStatData : RHEntity
@@ -108,7 +109,7 @@ public class CarStatData : RHEntity
             for (int i = 0; i < rates.Length; ++i)
             {
                 float rate = 0f;
-                float.TryParse(rates[i], out rate);
+                float.TryParse(rates[i], NumberStyles.Float, CultureInfo.InvariantCulture, out rate);
                 BaseSpeed[i] = rate;
             }
         }
@@ -120,7 +121,7 @@ public class CarStatData : RHEntity
             for (int i = 0; i < rates.Length; ++i)
             {
                 float rate = 0f;
-                float.TryParse(rates[i], out rate);
+                float.TryParse(rates[i], NumberStyles.Float, CultureInfo.InvariantCulture, out rate);
                 BaseCornering[i] = rate;
             }
         }
@@ -132,7 +133,7 @@ public class CarStatData : RHEntity
             for (int i = 0; i < rates.Length; ++i)
             {
                 float rate = 0f;
-                float.TryParse(rates[i], out rate);
+                float.TryParse(rates[i], NumberStyles.Float, CultureInfo.InvariantCulture, out rate);
                 BaseGear[i] = rate;
             }
         }
@@ -144,7 +145,7 @@ public class CarStatData : RHEntity
             for (int i = 0; i < rates.Length; ++i)
             {
                 float rate = 0f;
-                float.TryParse(rates[i], out rate);
+                float.TryParse(rates[i], NumberStyles.Float, CultureInfo.InvariantCulture, out rate);
                 BaseGold[i] = rate;
             }
         }

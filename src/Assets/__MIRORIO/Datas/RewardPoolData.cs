@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 public class RewardPoolData : RHEntity
@@ -125,7 +126,7 @@ public class RewardPoolData : RHEntity
 
                     for (int i = 0; i < rates.Length; ++i)
                     {
-                        RewardRates[i] = float.Parse(rates[i]);
+                        RewardRates[i] = float.Parse(rates[i], CultureInfo.InvariantCulture);
                     }
                 }
             }

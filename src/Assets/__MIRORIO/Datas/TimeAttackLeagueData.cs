@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 public class TimeAttackLeagueData : RHEntity
@@ -124,7 +125,7 @@ public class TimeAttackLeagueData : RHEntity
                 for (int i = 0; i < values.Length; ++i)
                 {
                     float value = 0;
-                    float.TryParse(values[i], out value);
+                    float.TryParse(values[i], NumberStyles.Float, CultureInfo.InvariantCulture, out value);
                     GoalTimes[i] = value;
                 }
             }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using Lorneren;
 
@@ -80,7 +81,7 @@ public class ConfigTable : DataTableSingle
             for (int i = 0; i < strs.Length; i++)
             {
                 float v = 0;
-                float.TryParse(strs[i], out v);
+                float.TryParse(strs[i], NumberStyles.Float, CultureInfo.InvariantCulture, out v);
                 MergeRareCarRates[i] = v;
             }
         }
@@ -110,7 +111,7 @@ public class ConfigTable : DataTableSingle
             for (int i = 0; i < strs.Length; i++)
             {
                 float v = 0;
-                float.TryParse(strs[i], out v);
+                float.TryParse(strs[i], NumberStyles.Float, CultureInfo.InvariantCulture, out v);
                 FirstMergeRareCarRates[i] = v;
             }
         }
@@ -163,7 +164,7 @@ public class ConfigTable : DataTableSingle
             for (int i = 0; i < strs.Length; i++)
             {
                 float v = 0;
-                float.TryParse(strs[i], out v);
+                float.TryParse(strs[i], NumberStyles.Float, CultureInfo.InvariantCulture, out v);
                 DroneGoldBuffTimeRates[i] = v;
             }
         }
@@ -191,7 +192,7 @@ public class ConfigTable : DataTableSingle
             for (int i = 0; i < strs.Length; i++)
             {
                 float v = 0;
-                float.TryParse(strs[i], out v);
+                float.TryParse(strs[i], NumberStyles.Float, CultureInfo.InvariantCulture, out v);
                 SponsorLowDropCarRates[i] = v;
             }
         }
@@ -219,7 +220,7 @@ public class ConfigTable : DataTableSingle
             for (int i = 0; i < strs.Length; i++)
             {
                 float v = 0;
-                float.TryParse(strs[i], out v);
+                float.TryParse(strs[i], NumberStyles.Float, CultureInfo.InvariantCulture, out v);
                 SponsorHighDropCarRates[i] = v;
             }
         }
@@ -297,7 +298,7 @@ public class ConfigTable : DataTableSingle
             for (int i = 0; i < strs.Length; i++)
             {
                 float v = 0;
-                float.TryParse(strs[i], out v);
+                float.TryParse(strs[i], NumberStyles.Float, CultureInfo.InvariantCulture, out v);
                 MergeRareRandomStatGradeRates[i] = v;
             }
         }
@@ -313,7 +314,7 @@ public class ConfigTable : DataTableSingle
                 for (int j = 0; j < strs.Length; j++)
                 {
                     float v = 0;
-                    float.TryParse(strs[j], out v);
+                    float.TryParse(strs[j], NumberStyles.Float, CultureInfo.InvariantCulture, out v);
                     rets[j] = v;
                 }
 

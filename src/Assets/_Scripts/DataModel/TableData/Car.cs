@@ -65,6 +65,11 @@ public class Car : Nullable
         {
             SkillData skillData = SkillTable.GetData(data.SkillID);
             m_skill = skillData ? new Skill(skillData) : null;
+
+            if (data.CarStatsType == CarStatsType.Random)
+            {
+                m_carStatData = CarStatTable.GetData(data.StatID);
+            }
         }
     }
 

@@ -419,6 +419,7 @@ public class SettingsInfoTests : GameTest
             cheat.m_input.value = "5";
             cheat.onClickCharacterLevel();
             Assert.All(CharacterManager.Instance.m_characters, c => Assert.Equal(5, c.EnchantLevel));
+            Assert.All(CharacterManager.Instance.m_characters, c => Assert.Equal(new Character(c.Data, 5).Speed, c.Speed));
             Assert.Equal("Complete", AlertManager.Instance.m_label.text);
 
             cheat.onClickDoubleGoldBuff();

@@ -91,6 +91,7 @@ public class Character : Nullable
     public void SetEnchantLevel(int level)
 	{
 		EnchantLevel = level;
+		calculates();
 	}
 
     #endregion

@@ -271,7 +271,7 @@ public class ConfigTable : DataTableSingle
             }
         }
 
-        TimeAttackTicketIntervalHour = data.GetInt("TimeAttackTicketIntervalHour");
+        TimeAttackTicketIntervalHour = data.GetFloat("TimeAttackTicketIntervalHour");
         TimeAttackTicketResetDayLimit = data.GetInt("TimeAttackTicketResetDayLimit");
         TimeAttackTicketResetPrice = data.GetInt("TimeAttackTicketResetPrice");
 
@@ -322,7 +322,7 @@ public class ConfigTable : DataTableSingle
             }
         }
 
-        PvpTicketIntervalHour = data.GetInt("PvpTicketIntervalHour");
+        PvpTicketIntervalHour = data.GetFloat("PvpTicketIntervalHour");
 
         if (data.Get("PvpMatchScores") != null)
         {

@@ -212,7 +212,7 @@ public class CarSlot : DragSpot
 
 		if(m_statGradeUI)
 		{
-			if(m_car && m_car.Data.CarStatsType == CarStatsType.Random)
+			if(m_car && m_car.Data && m_car.Data.CarStatsType == CarStatsType.Random)
 			{
 				m_statGradeUI.Show(MRUtil.GetCarStatGradeString(m_car.StatGrade));
 			}

@@ -177,6 +177,13 @@ public class CarInfoUI : RHMonoBehaviour
 
 			MRUtil.SetCarSpriteAtlas(m_iconSprite, car.Data.AtlasNum);
 			Util.SetUISpriteFileName(m_iconSprite, car.Data.IconFileName, true);
+			if( m_iconSprite )
+			{
+				m_iconSprite.color = Color.white;
+
+				if( 0 < m_iconSprite.cachedTransform.GetChildCount() )
+					m_iconSprite.cachedTransform.GetChild(0).gameObject.SetActive(false);
+			}
 
 			if( m_speedStatCell )
 			{

@@ -112,7 +112,7 @@ public class DragObject : RHMonoBehaviour
             }
         }
 
-        if (Input.GetMouseButtonUp(0) && m_slot)
+        if (Input.GetMouseButtonUp(0) && m_slot && !m_isReturnAction)
         {
             bool check = false;
 

@@ -120,7 +120,7 @@ public class StatCell : MonoBehaviour {
         {
             m_nextElValue	+= Time.deltaTime * m_nextIncrement * 1f / ANIMATION_SEC;
             if (m_nextBarSprite) {
-                m_nextBarSprite.fillAmount = ( nextValue - MinValue ) / MaxValue ;
+                m_nextBarSprite.fillAmount = ( m_nextElValue - MinValue ) / MaxValue ;
             }
 
             if( m_nextValue <= m_nextElValue )

@@ -135,10 +135,10 @@ public class RacerUprageCell : MonoBehaviour {
 			m_infoButtonObject.SetActive( m_character );	
 		}
 
-		Refresh();
+		Refresh(true);
 	}
 
-	public void	Refresh() {
+	public void	Refresh(bool reset = false) {
 		// button
 		if (m_upgradeButton) {
 			m_upgradeButton.Enabled				= m_character;
@@ -159,16 +159,16 @@ public class RacerUprageCell : MonoBehaviour {
 		{
 			// stat
 			if (m_speedStatCell) {
-				m_speedStatCell.Show( m_character.Speed, m_character.NextSpeed, false );	
+				m_speedStatCell.Show( m_character.Speed, m_character.NextSpeed, reset );	
 			}
 			if (m_corneringStatCell) {
-				m_corneringStatCell.Show( m_character.Cornering, m_character.NextCornering, false );	
+				m_corneringStatCell.Show( m_character.Cornering, m_character.NextCornering, reset );	
 			}
 			if (m_goldStatCell) {
-				m_goldStatCell.Show( m_character.Gold, m_character.NextGold, false);	
+				m_goldStatCell.Show( m_character.Gold, m_character.NextGold, reset);	
 			}
 			if (m_gearStatCell) {
-				m_gearStatCell.Show( m_character.Gear, m_character.NextGear, false );	
+				m_gearStatCell.Show( m_character.Gear, m_character.NextGear, reset );	
 			}
 
 			// team badge price

@@ -12,7 +12,8 @@ public class CheatPopup : PopupUI
 		if (m_input) {
 			if (0 < m_input.value.Length) {
 				int level = 0;
-				int.TryParse (m_input.value, out level);
+				if (!int.TryParse (m_input.value, out level))
+					level = -1;
 
 				if (0 <= level && 1000 > level) {
 					CharacterManager.Instance.SetCharacterLevels (level);

@@ -41,10 +41,9 @@ public class RacerUpgradeLayer : UpgradeLayer
 
 	void Start()
 	{
-		m_scrollView.panel.UpdateAnchors();
-
 		if (m_scrollView)
 		{
+			m_scrollView.panel.UpdateAnchors();
 			m_scrollView.RestrictWithinBounds(false, false, true);
 		}
 	}

@@ -133,7 +133,7 @@ public class OtherShopCell : ShopCell
                             FirebaseAnalytics.LogEvent(String.Format("Larebox_buying"), "percent", 1.0f);
                         }
 
-                        if (AnalyticsManager.Instance.isValid("cash_superrarebox"))
+                        if (m_data.id == Config.CONST_SUPER_RARE_BOX_SHOP_ID && AnalyticsManager.Instance.isValid("cash_superrarebox"))
                         {
                             AnalyticsManager.Instance.Set(AnalyticsDateType.DailyCount, "cash_superrarebox", null);
                         }

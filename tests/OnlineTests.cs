@@ -295,7 +295,7 @@ public class OnlineTests : GameTest, IDisposable
     }
 
     [Fact]
-    public void PvpRefusesSlangNicknamesTheSundayMaintenanceWindowShortDecksAndScoresWithoutOpponents()
+    public void PvpRefusesSlangNicknamesTheSundayMaintenanceWindowShortDecksScoresWithoutOpponentsAndRefusedStartsAndResults()
     {
         EnterPvpGame();
         Tap("GameUI.onClickPvp", 0.5f);
@@ -325,5 +325,20 @@ public class OnlineTests : GameTest, IDisposable
         Assert.Equal(LangPack.Get("PvpFindEnemyFailDesc"), Toast);
         Assert.Equal(PopupType.PvpStartPopup, PopupUI.popupStack.Single().popupType);
         Assert.False(Me.Playing);
+
+        // the server refuses the start after the ticket was taken, then the result after the race
+        PvpManager.PVP_SCORE = 1000;
+        long tickets = Wealth.Instance.PvpTicket;
+        Tap("PvpStartPopup.onClickStart");
+        Frames.Step();
+        Frames.Step();
+        lock (m_server.State) Me.PvpInfo = null;
+        Frames.Run(1f);
+        Assert.Equal(LangPack.Get("ServerConnectFail"), Toast);
+        Assert.Equal(tickets, Wealth.Instance.PvpTicket);
+        Tap("PvpStartPopup.onClickStart", 5f);
+        lock (m_server.State) Me.Playing = false;
+        Frames.Run(60f);
+        Assert.Equal(PopupType.PvpStartPopup, PopupUI.popupStack.Single().popupType);
     }
 }

@@ -385,6 +385,12 @@ public class PvpGameLayer : MonoBehaviour
 					}
 				}
 			}
+			else
+			{
+				UI_Singleton<AlertManager>.Instance.Show(AlertType.Warning, LangPack.Get("ServerConnectFail"));
+				Reset();
+				showPvpStartPopup();
+			}
 
 			UICamera.ValidTouch = true;
 		});

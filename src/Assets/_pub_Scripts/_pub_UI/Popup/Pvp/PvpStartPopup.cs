@@ -65,7 +65,7 @@ public class PvpStartPopup : PopupUI
         }
     }
 
-    void startGame(PvpUser enemy)
+    void startGame(PvpUser enemy, bool useTicket)
     {
         if (enemy && enemy.GetDeck() != null)
         {
@@ -83,12 +83,13 @@ public class PvpStartPopup : PopupUI
                         }
 
                         OnClickOK();
+                        return;
                     }
                 }
-                else
-                {
 
-                }
+                if (useTicket)
+                    Wealth.Instance.AddPvpTicket(1);
+                UI_Singleton<AlertManager>.Instance.Show(AlertType.Warning, LangPack.Get("ServerConnectFail"));
             });
         }
     }
@@ -115,7 +116,7 @@ public class PvpStartPopup : PopupUI
                                     {
                                         if (Wealth.Instance.UsePvpTicket())
                                         {
-                                            startGame(enemy);
+                                            startGame(enemy, true);
                                         }
                                         else
                                         {
@@ -128,7 +129,7 @@ public class PvpStartPopup : PopupUI
                                         {
                                             if (adSuccess)
                                             {
-                                                startGame(enemy);
+                                                startGame(enemy, false);
                                             }
                                         });
                                     }

@@ -171,7 +171,10 @@ public class UpgradeTrackTests : GameTest
     public void D1_SwitchingToAnOpenTrackEntersItAndSavesIt()
     {
         Own("1:0");
+        PlayerPrefs.SetString(Config.SAVE_CAR_KEY, "[{\"ID\":11,\"SlotIndex\":0,\"UniqueKey\":1,\"StatGrade\":-1}]");
+        PlayerPrefs.SetString(Config.SAVE_PLAY_CARS_KEY, "[1]");
         EnterGame();
+        Assert.Equal(1, GameLayer.Instance.PlayRareCarCount);
         Tap("GameUI.onClickTrack");
         Frames.Run(1f);
         Top<TrackPopup>().m_menu.Select(1);
@@ -182,6 +185,7 @@ public class UpgradeTrackTests : GameTest
         Assert.Equal(2, TrackManager.Instance.selectTrack.Data.id);
         Assert.Equal(2, PlayerPrefs.GetInt(Config.SAVE_SELECT_TRACK_KEY));
         Assert.Equal(new[] { 2 }, GameLayer.Instance.m_trackObjects.Where(t => t.gameObject.activeSelf).Select(t => t.ID));
+        Assert.Equal(1, GameLayer.Instance.PlayRareCarCount);
     }
 
     [Fact]

@@ -152,6 +152,7 @@ public class GameLayer : UI_Singleton<GameLayer>
             m_carObjects[i].Hide();
         }
         m_playCarCount = 0;
+        PlayRareCarCount = 0;
 
         CarManager.Instance.ClearCars();
     }

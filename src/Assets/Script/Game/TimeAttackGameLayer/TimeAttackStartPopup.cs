@@ -347,7 +347,8 @@ public class TimeAttackStartPopup : PopupUI
 	{
 		foreach (var pair in m_selectDeckCars)
 		{
-			pair.Value.SetExtraTeamBuff((m_teamBuff != null && m_teamBuff.TeamData.id == pair.Value.Data.TeamID) ? m_teamBuff : null);
+			if (pair.Value)
+				pair.Value.SetExtraTeamBuff((m_teamBuff != null && m_teamBuff.TeamData.id == pair.Value.Data.TeamID) ? m_teamBuff : null);
 		}
 		
 		if (m_popupData && m_popupData.timeAttackLeagueData)

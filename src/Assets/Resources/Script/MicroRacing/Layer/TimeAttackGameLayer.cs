@@ -307,6 +307,7 @@ public class TimeAttackGameLayer : UI_Singleton<TimeAttackGameLayer>
 				cObj.Car.EndSkill ();
 			}
 			m_deckCarObjects.Remove (index);
+			m_deckCars.Remove (index);
 		}
 	}
 

@@ -54,6 +54,11 @@ public class OpponentRaceTower : RHMonoBehaviour
 
    	public void onClick()
    	{
+		if(m_record == null)
+		{
+			return;
+		}
+
 		//여기서 설정해준 값은 팝업으로 넘겨주면서 초기화 된다
 		DH_Singleton<RecordManager>.Instance.SelectedRace = DH_Singleton<RecordManager>.Instance.GetRecord(m_record.Type);
 			

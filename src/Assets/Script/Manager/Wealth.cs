@@ -317,7 +317,8 @@ public class Wealth
 		if (TimeAttackTicket >= v)
 		{
 			TimeAttackTicket -= v;
-			m_lastUseTimeAttackTicketTime = DateTime.Now;
+			if (Config.CONST_MAX_TIME_ATTACK_TICKET - 1 == TimeAttackTicket)
+				m_lastUseTimeAttackTicketTime = DateTime.Now;
 			SaveTimeAttackTicketData();
 			return true;
 		}

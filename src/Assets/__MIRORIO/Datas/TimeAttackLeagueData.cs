@@ -106,6 +106,7 @@ public class TimeAttackLeagueData : RHEntity
             {
                 string[] values = data.GetString("TrackGoalCounts").Split('/');
                 TrackGoalCounts = new int[values.Length];
+                m_totalLapCount = -1;
 
                 for (int i = 0; i < values.Length; ++i)
                 {

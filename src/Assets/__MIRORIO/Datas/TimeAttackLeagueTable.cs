@@ -38,6 +38,7 @@ public class TimeAttackLeagueTable : Lorneren.DataTable
         if (datas != null)
         {
             Datas.Clear();
+            m_lastTimeAttackLeagueData = null;
             for (int i = 0; i < datas.Count; i++)
             {
                 TimeAttackLeagueData data = new TimeAttackLeagueData(datas[i]);

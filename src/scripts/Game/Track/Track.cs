@@ -11,11 +11,10 @@ public class Track : Nullable
 		if( data )
 		{
 			FreeTrackSlotCount = data.BaseSlotCount;
+			GoldValue = data.BaseGainGold;
+			TeamBadgeValue = data.BaseGainTeamBadge;
 		}
 		PayTrackSlotCount = 0;
-
-		GoldValue = data.BaseGainGold;
-		TeamBadgeValue = data.BaseGainTeamBadge;
 	}
 
 	public Track(Dictionary<string, object> dict)

@@ -44,7 +44,7 @@ public class TimeAttackTimerUI : MonoBehaviour
 	public void SelectCell(int index)
 	{
 		m_selectCellIndex = index;
-		if (0 < index && m_cells.Length > index)
+		if (-1 < index && m_cells.Length > index)
 		{
 			m_cells[index].Select();
 		}

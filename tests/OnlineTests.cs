@@ -368,7 +368,6 @@ public class OnlineTests : GameTest, IDisposable
         long tickets = Wealth.Instance.PvpTicket;
         Tap("PvpStartPopup.onClickStart");
         Frames.Step();
-        Frames.Step();
         lock (m_server.State) Me.PvpInfo = null;
         Frames.Run(1f);
         Assert.Equal(LangPack.Get("ServerConnectFail"), Toast);

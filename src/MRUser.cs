@@ -618,7 +618,7 @@ public class MRUser : DH_Singleton<MRUser>
         {
             if (NPBinding.GameServices.LocalUser.IsAuthenticated)
             {
-                reposrtScroe(leaderboardID, score);
+                reportScore(leaderboardID, score);
             }
             else
             {
@@ -631,7 +631,7 @@ public class MRUser : DH_Singleton<MRUser>
                         Debug.Log("Local User Details : " + NPBinding.GameServices.LocalUser);
                         //  Authentication successful
                         //  Report score now
-                        reposrtScroe(leaderboardID, score);
+                        reportScore(leaderboardID, score);
                     }
                     else
                     {
@@ -655,7 +655,7 @@ public class MRUser : DH_Singleton<MRUser>
 
     }
 
-    private void reposrtScroe(string leaderboardID, int score)
+    private void reportScore(string leaderboardID, int score)
     {
         //  Report score to leaderboard
         NPBinding.GameServices.ReportScoreWithGlobalID(leaderboardID, score, (bool _success, string _error) =>

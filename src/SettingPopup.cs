@@ -182,7 +182,7 @@ public class SettingPopup : PopupUI
         {
             if (NPBinding.GameServices.LocalUser.IsAuthenticated)
             {
-                reposrtScroe();
+                reportScore();
             }
             else
             {
@@ -193,7 +193,7 @@ public class SettingPopup : PopupUI
                         Debug.Log("Sign-In Successfully");
                         Debug.Log("Local User Details : " + NPBinding.GameServices.LocalUser.ToString());
 
-                        reposrtScroe();
+                        reportScore();
                     }
                     else
                     {
@@ -214,7 +214,7 @@ public class SettingPopup : PopupUI
         }
     }
 
-    void reposrtScroe()
+    void reportScore()
     {
         NPBinding.GameServices.ReportScoreWithGlobalID(Config.LEADERBOARD_ID, DH_Singleton<RecordManager>.Instance.Get(RecordType.FusionCar), (_success, _error) => 
         {

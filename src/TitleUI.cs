@@ -38,7 +38,7 @@ public class TitleUI : MonoBehaviour
 						var result = json.GetJSONObject("result");
 						if (result != null)
 						{
-							string enableVision = null;
+							string enableVersion = null;
 
 							if ( Application.platform == RuntimePlatform.Android  || Application.platform == RuntimePlatform.WindowsEditor)
 							{
@@ -50,7 +50,7 @@ public class TitleUI : MonoBehaviour
 								if (result.Get("androidEnableVersion") != null)
 								{
 									Debug.Log(result.GetString("androidEnableVersion"));
-									enableVision = result.GetString("androidEnableVersion");
+									enableVersion = result.GetString("androidEnableVersion");
 								}
 							}
 							else if (Application.platform == RuntimePlatform.IPhonePlayer)
@@ -63,15 +63,15 @@ public class TitleUI : MonoBehaviour
 								if (result.Get("iosEnableVersion") != null)
 								{
 									Debug.Log(result.GetString("iosEnableVersion"));
-									enableVision = result.GetString("iosEnableVersion");
+									enableVersion = result.GetString("iosEnableVersion");
 								}
 							}
 
-							valid = MRUtil.CheckVersion(Config.CURRENT_GAME_VERSION, enableVision);
+							valid = MRUtil.CheckVersion(Config.CURRENT_GAME_VERSION, enableVersion);
 							if (!valid)
 							{
 								//업데이트 팝업 보내야함
-								showUpdatePopup(enableVision);
+								showUpdatePopup(enableVersion);
 							}
 						}
 					}

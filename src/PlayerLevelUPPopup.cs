@@ -38,10 +38,10 @@ public class PlayerLevelUPPopup : PopupUI {
             count++;
             if (0 < data.RewardCash)
             {
-                PlayerLevelUpCell goldCell = Util.CreateObject<PlayerLevelUpCell>(m_grid.cacheTransform, m_grid.scrollViewItem);
-                if (goldCell)
+                PlayerLevelUpCell cashCell = Util.CreateObject<PlayerLevelUpCell>(m_grid.cacheTransform, m_grid.scrollViewItem);
+                if (cashCell)
                 {
-                    goldCell.Show(RewardType.Diamond, 0, data.RewardCash, 0.3f);
+                    cashCell.Show(RewardType.Diamond, 0, data.RewardCash, 0.3f);
                 }
 
                 count++;

@@ -91,7 +91,7 @@ public class CarBoxManager : DH_Singleton<CarBoxManager>
 
     public void CheckDropCarbox()
     {
-        StorageData data = DH_Singleton<StorageManager>.Instance.DequeueStorageData();
+        StorageData data = DH_Singleton<StorageManager>.Instance.PeekStorageData();
         if (data)
         {
             if (data.Type == StorageType.CarBox)

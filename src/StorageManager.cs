@@ -62,13 +62,11 @@ public class StorageManager : DH_Singleton<StorageManager>
 		UI_Singleton<GarageUI>.Instance.RefreshSavedReward();
 	}
 	
-	public StorageData DequeueStorageData ()
+	public StorageData PeekStorageData ()
 	{
 		if (0 < m_storageDatas.Count)
 		{
-			StorageData data = m_storageDatas[0];
-
-			return data;
+			return m_storageDatas[0];
 		}
 		
 		return null;

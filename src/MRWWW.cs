@@ -167,10 +167,10 @@ public class MRWWW : MonoBehaviour
 
 		data = Encoding.UTF8.GetBytes(Convert.ToBase64String(Aes.Encrypt(data, Aes.Type.Default)));
 
-		StartCoroutine(GetTest(URL, data, callback));
+		StartCoroutine(sendRequest(URL, data, callback));
 	}
 
-	IEnumerator GetTest(string URL, byte[] data, Action<bool, JSONObject> callback)
+	IEnumerator sendRequest(string URL, byte[] data, Action<bool, JSONObject> callback)
 	{
 		WWWForm _httpForm = new WWWForm();
 

@@ -27,7 +27,7 @@ public class MRWWW : MonoBehaviour
 		if (s_instance == null)
 		{
 			GameObject prefab = ResourcesManager.LoadAsset<GameObject>(AssetManager.AssetBundleType.None, "MR/MRWWW");
-			GameObject go = GameObject.Instantiate(prefab) as GameObject;
+			GameObject go = GameObject.Instantiate(prefab);
 			s_instance = go.GetComponent<MRWWW>();
 		}
 	}
@@ -265,7 +265,6 @@ public class MRWWW : MonoBehaviour
 
 	public void GetServerTime(Action<bool> callback)
 	{
-		DateTime time = DateTime.MinValue;
 		Send(Config.URL_GET_SERVER_TIME, null, (success, json) =>
 		{
 			if (success)

@@ -81,7 +81,7 @@ public class Wealth
 		if (PlayerPrefs.HasKey(Config.SAVE_GOLD_KEY))
 		{
 			long tmp = 0;
-			long.TryParse(PlayerPrefs.GetString(Config.SAVE_GOLD_KEY, DEFAULT_CLAM), out tmp);
+			long.TryParse(PlayerPrefs.GetString(Config.SAVE_GOLD_KEY, DEFAULT_GOLD), out tmp);
 			Gold = tmp;
 		}
 		else
@@ -118,7 +118,7 @@ public class Wealth
 	#endregion
 
 	#region Diamond
-	private const string DEFAULT_CLAM = "0";
+	private const string DEFAULT_GOLD = "0";
 	private const string DEFAULT_DIAMOND = "0";
 
 	protected CytaVan.CSecureVar<long> se_diamond = new CytaVan.CSecureVar<long>(0);
@@ -142,7 +142,7 @@ public class Wealth
 		if (PlayerPrefs.HasKey(Config.SAVE_CASH_KEY))
 		{
 			long tmp = 0;
-			long.TryParse(PlayerPrefs.GetString(Config.SAVE_CASH_KEY, DEFAULT_CLAM), out tmp);
+			long.TryParse(PlayerPrefs.GetString(Config.SAVE_CASH_KEY, DEFAULT_DIAMOND), out tmp);
 			Diamond = tmp;
 		}
 		else

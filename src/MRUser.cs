@@ -113,8 +113,7 @@ public class MRUser : DH_Singleton<MRUser>
 
         DH_Singleton<AchievementManager>.Instance.loadAchievements();
 
-        Wealth Wealth_instance = Wealth.Instance;
-        Wealth_instance.LoadLocalDatas();
+        Wealth.Instance.LoadLocalDatas();
 
         DH_Singleton<CharacterManager>.Instance.LoadCharacterData();
 

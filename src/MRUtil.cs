@@ -796,12 +796,12 @@ public class MRUtil
     {
         DateTime now = DateTime.UtcNow.AddHours(9);
 
-        var usCulture = new System.Globalization.CultureInfo("ko-KR");
-        var day = usCulture.DateTimeFormat.FirstDayOfWeek;
-        var date = usCulture.Calendar.GetDayOfWeek(now);
+        var koCulture = new System.Globalization.CultureInfo("ko-KR");
+        var day = koCulture.DateTimeFormat.FirstDayOfWeek;
+        var date = koCulture.Calendar.GetDayOfWeek(now);
         int limit = (int)date - (int)day - 7;
-        DateTime lastSunday = now.AddDays(-limit + 1).Date.AddHours(-9);
-        return lastSunday;
+        DateTime nextSunday = now.AddDays(-limit + 1).Date.AddHours(-9);
+        return nextSunday;
     }
 
     public static TeamBuff CreateTeamBuf(Dictionary<int, Car> DeckCars, bool my)

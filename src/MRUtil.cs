@@ -411,7 +411,7 @@ public class MRUtil
                 int rateTotalCount = 0;
                 for (int i = 0; i < outRates.Length; ++i)
                 {
-                    int cnt = Mathf.FloorToInt((float)totalCount * outRates[i]);
+                    int cnt = Mathf.FloorToInt(totalCount * outRates[i]);
                     rateTotalCount += cnt;
                     if (i == outRates.Length - 1 && rateTotalCount < totalCount)
                     {
@@ -1109,7 +1109,6 @@ public class MRUtil
                 JSONObject result = json.GetJSONObject("result");
                 if (result != null && result.Get("pvpInfo") != null)
                 {
-                    string pvpInfo = result.GetString("pvpInfo");
                     res = true;
                 }
             }

@@ -285,11 +285,11 @@ public class SettingPopup : PopupUI
                         {
                             DH_Singleton<DestoryTimeStorageManager>.Instance.WatchAd(Config.AD_DESTORY_STORAGE_DATA_LOAD_ID, Config.CONST_DATA_LOAD_INTERVAL_SEC);
 
-                            string save_cash = DH_Singleton<DestoryTimeStorageManager>.Instance.GetSaveDatas();
+                            string destoryTimeData = DH_Singleton<DestoryTimeStorageManager>.Instance.GetSaveDatas();
 
                             PlayerPrefs.DeleteAll();
 
-                            DH_Singleton<DestoryTimeStorageManager>.Instance.SetSaveDatas(save_cash);
+                            DH_Singleton<DestoryTimeStorageManager>.Instance.SetSaveDatas(destoryTimeData);
 
                             MRUtil.LoadBackupData(result.GetString("data"));
 

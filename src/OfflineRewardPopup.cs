@@ -41,7 +41,7 @@ public class OfflineRewardPopup : PopupUI {
 		{
             if (Config.CONST_MAX_OFFLINE_REWARD_HOUR < distance.TotalHours)
             {
-                timeText = string.Format(LangPack.Get("TextFormat_HHMMSS"), 12, 0, 0);
+                timeText = string.Format(LangPack.Get("TextFormat_HHMMSS"), Config.CONST_MAX_OFFLINE_REWARD_HOUR, 0, 0);
             }
 
             if (m_offlineRewardFormulaLabel) {

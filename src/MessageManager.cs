@@ -16,8 +16,7 @@ public class MessageManager : DH_Singleton<MessageManager>
     {
         get
         {
-            int count = Messages.Count;
-            return 0 < count;
+            return 0 < Messages.Count;
         }
     }
 

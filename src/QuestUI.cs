@@ -169,7 +169,7 @@ public class QuestUI : UI_Singleton<QuestUI> {
     {
         if (!QuestManager.Instance.isComplete)
         {
-            var popup = PopupUI.ShowPopup(PopupType.QuestPassPopup, null, () => { AdvertisementManager.Instance.ShowRewardBasedVideo(9, (success) => {if(success){ QuestManager.Instance.OnPass(); Refresh(); }}); });
+            PopupUI.ShowPopup(PopupType.QuestPassPopup, null, () => { AdvertisementManager.Instance.ShowRewardBasedVideo(9, (success) => {if(success){ QuestManager.Instance.OnPass(); Refresh(); }}); });
         }
     }
 }

@@ -113,8 +113,7 @@ public class MRUser : DH_Singleton<MRUser>
 
         DH_Singleton<AchievementManager>.Instance.loadAchievements();
 
-        Wealth Wealth_instance = Wealth.Instance;
-        Wealth_instance.LoadLocalDatas();
+        Wealth.Instance.LoadLocalDatas();
 
         DH_Singleton<CharacterManager>.Instance.LoadCharacterData();
 
@@ -618,7 +617,7 @@ public class MRUser : DH_Singleton<MRUser>
         {
             if (NPBinding.GameServices.LocalUser.IsAuthenticated)
             {
-                reposrtScroe(leaderboardID, score);
+                reportScore(leaderboardID, score);
             }
             else
             {
@@ -631,7 +630,7 @@ public class MRUser : DH_Singleton<MRUser>
                         Debug.Log("Local User Details : " + NPBinding.GameServices.LocalUser);
                         //  Authentication successful
                         //  Report score now
-                        reposrtScroe(leaderboardID, score);
+                        reportScore(leaderboardID, score);
                     }
                     else
                     {
@@ -655,7 +654,7 @@ public class MRUser : DH_Singleton<MRUser>
 
     }
 
-    private void reposrtScroe(string leaderboardID, int score)
+    private void reportScore(string leaderboardID, int score)
     {
         //  Report score to leaderboard
         NPBinding.GameServices.ReportScoreWithGlobalID(leaderboardID, score, (bool _success, string _error) =>

@@ -182,7 +182,7 @@ public class SettingPopup : PopupUI
         {
             if (NPBinding.GameServices.LocalUser.IsAuthenticated)
             {
-                reposrtScroe();
+                reportScore();
             }
             else
             {
@@ -193,7 +193,7 @@ public class SettingPopup : PopupUI
                         Debug.Log("Sign-In Successfully");
                         Debug.Log("Local User Details : " + NPBinding.GameServices.LocalUser.ToString());
 
-                        reposrtScroe();
+                        reportScore();
                     }
                     else
                     {
@@ -214,7 +214,7 @@ public class SettingPopup : PopupUI
         }
     }
 
-    void reposrtScroe()
+    void reportScore()
     {
         NPBinding.GameServices.ReportScoreWithGlobalID(Config.LEADERBOARD_ID, DH_Singleton<RecordManager>.Instance.Get(RecordType.FusionCar), (_success, _error) => 
         {
@@ -285,11 +285,11 @@ public class SettingPopup : PopupUI
                         {
                             DH_Singleton<DestoryTimeStorageManager>.Instance.WatchAd(Config.AD_DESTORY_STORAGE_DATA_LOAD_ID, Config.CONST_DATA_LOAD_INTERVAL_SEC);
 
-                            string save_cash = DH_Singleton<DestoryTimeStorageManager>.Instance.GetSaveDatas();
+                            string destoryTimeData = DH_Singleton<DestoryTimeStorageManager>.Instance.GetSaveDatas();
 
                             PlayerPrefs.DeleteAll();
 
-                            DH_Singleton<DestoryTimeStorageManager>.Instance.SetSaveDatas(save_cash);
+                            DH_Singleton<DestoryTimeStorageManager>.Instance.SetSaveDatas(destoryTimeData);
 
                             MRUtil.LoadBackupData(result.GetString("data"));
 

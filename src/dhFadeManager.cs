@@ -9,25 +9,25 @@ public class dhFadeManager : MonoBehaviour {
 	private System.Action m_callback;
 	private GameObject m_gameObejct;
 	
-	private float to;
-	private float from;
+	private float m_startAlpha;
+	private float m_endAlpha;
 	private bool isFadeOut;
 	
 	private IEnumerator Fade()
 	{
-		m_texture.color = new Color(m_texture.color.r ,m_texture.color.g ,m_texture.color.b, to);
+		m_texture.color = new Color(m_texture.color.r ,m_texture.color.g ,m_texture.color.b, m_startAlpha);
 
 		float currentTime = 0.0f;
 		while(currentTime < time)
 		{
-			float alpha = Mathf.Lerp(to, from, currentTime / time);
+			float alpha = Mathf.Lerp(m_startAlpha, m_endAlpha, currentTime / time);
 			
 			m_texture.color = new Color(m_texture.color.r ,m_texture.color.g ,m_texture.color.b , alpha);
 			
 			currentTime += Time.deltaTime;
 			yield return null;
 		}
-		m_texture.color = new Color(m_texture.color.r ,m_texture.color.g ,m_texture.color.b , from);
+		m_texture.color = new Color(m_texture.color.r ,m_texture.color.g ,m_texture.color.b , m_endAlpha);
 		onFinish();
 	}
 	
@@ -39,8 +39,8 @@ public class dhFadeManager : MonoBehaviour {
 		isFadeOut = false;
 		m_callback = callback;
 		
-		to = 0;
-		from = 1;
+		m_startAlpha = 0;
+		m_endAlpha = 1;
 		
 		if(null == m_gameObejct)
 			m_gameObejct = gameObject;
@@ -58,8 +58,8 @@ public class dhFadeManager : MonoBehaviour {
 		isFadeOut = true;
 		m_callback = callback;
 		
-		to = 1;
-		from = 0;
+		m_startAlpha = 1;
+		m_endAlpha = 0;
 		
 		if(null == m_gameObejct)
 			m_gameObejct = gameObject;

@@ -822,11 +822,11 @@ public class Util
 	{
 		if(_param == null)		return null;
 		
-		Encoding utf8 = Encoding.GetEncoding("utf-16");		//utnicode
+		Encoding utf16 = Encoding.GetEncoding("utf-16");		//utnicode
 		
-		byte[] encodedBytes = utf8.GetBytes(_param);
+		byte[] encodedBytes = utf16.GetBytes(_param);
 		
-		return utf8.GetString(encodedBytes);
+		return utf16.GetString(encodedBytes);
 	}
 
 	private static Dictionary<string, string> m_response_data = new Dictionary<string, string>();

@@ -705,7 +705,7 @@ public class Util
 					int i=0;
 					if(nStart >=1) {
 						do {
-							if ((byte) bStr[tStart] >= 0x80) {
+							if (bStr[tStart] >= 0x80) {
 								tStart++;
 							}
 							tStart++;
@@ -717,7 +717,7 @@ public class Util
 					}
 
 					for (i = 0; i < nLen; i++) {
-						if ((byte) bStr[tStart + i] >= 0x80) {
+						if (bStr[tStart + i] >= 0x80) {
 							i++;
 						}
 					}
@@ -973,7 +973,7 @@ public class Util
 	}
 
 	public static Vector2 GetDistanceWithAngle(float angle, float distance) {
-		return (new Vector2(distance * Mathf.Cos((float)angle), distance * Mathf.Sin((float)angle)));
+		return (new Vector2(distance * Mathf.Cos(angle), distance * Mathf.Sin(angle)));
 	}
 
 	private static float getAngle(float x1, float y1, float x2, float y2) {

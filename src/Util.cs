@@ -623,12 +623,7 @@ public class Util
 
 	public static int TextByteLength(string text)
 	{
-		int result = 0;
-
-		result = Encoding.UTF8.GetByteCount(text);
-
-		return result;
-
+		return Encoding.UTF8.GetByteCount(text);
 	}
 
 	///////////////////////////ENCORD///////////////////////////////////////

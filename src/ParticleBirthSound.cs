@@ -20,7 +20,7 @@ public class ParticleBirthSound : RHMonoBehaviour
 	// Update is called once per frame
 	void Update()
 	{
-		if ((bool)m_particle)
+		if (m_particle)
 		{
 			int particleCount = m_particle.particleCount;
 			if (status == Status.Show && particleCount < _numberOfParticles)

@@ -240,7 +240,7 @@ public class PopupUI : MonoBehaviour
             value = value <= 1.0f ? value : 1.0f;
             if (null != boxArea)
             {
-                boxArea.localScale = Vector3.one * Easing.EaseInOut((double)value, EasingType.Cubic);
+                boxArea.localScale = Vector3.one * Easing.EaseInOut(value, EasingType.Cubic);
             }
 
             if (null != backGround)
@@ -272,7 +272,7 @@ public class PopupUI : MonoBehaviour
 
             if (null != boxArea)
             {
-                boxArea.localScale = Vector3.one * Easing.EaseInOut((double)(1.0f - value), EasingType.Cubic);
+                boxArea.localScale = Vector3.one * Easing.EaseInOut(1.0f - value, EasingType.Cubic);
             }
 
             if (null != backGround)

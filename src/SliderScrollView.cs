@@ -113,9 +113,9 @@ public class SliderScrollView : RHMonoBehaviour
 		{
 			tp.from = tp.cachedTransform.localPosition;
 
-			Vector3 from = tp.cachedTransform.localPosition;
-			from.x = (m_rightTrans.localPosition.x) + 300f;
-			tp.to = from;
+			Vector3 to = tp.cachedTransform.localPosition;
+			to.x = (m_rightTrans.localPosition.x) + 300f;
+			tp.to = to;
 			tp.ResetToBeginning();
 			tp.PlayForward();
 			m_selectTweenPosition = tp;
@@ -156,9 +156,9 @@ public class SliderScrollView : RHMonoBehaviour
 		{
 			tp.from = tp.cachedTransform.localPosition;
 
-			Vector3 from = tp.cachedTransform.localPosition;
-			from.x = -(m_rightTrans.localPosition.x) - 300f;
-			tp.to = from;
+			Vector3 to = tp.cachedTransform.localPosition;
+			to.x = -(m_rightTrans.localPosition.x) - 300f;
+			tp.to = to;
 			tp.ResetToBeginning();
 			tp.PlayForward();
 			m_selectTweenPosition = tp;

@@ -623,12 +623,7 @@ public class Util
 
 	public static int TextByteLength(string text)
 	{
-		int result = 0;
-
-		result = Encoding.UTF8.GetByteCount(text);
-
-		return result;
-
+		return Encoding.UTF8.GetByteCount(text);
 	}
 
 	///////////////////////////ENCORD///////////////////////////////////////
@@ -705,7 +700,7 @@ public class Util
 					int i=0;
 					if(nStart >=1) {
 						do {
-							if ((byte) bStr[tStart] >= 0x80) {
+							if (bStr[tStart] >= 0x80) {
 								tStart++;
 							}
 							tStart++;
@@ -717,7 +712,7 @@ public class Util
 					}
 
 					for (i = 0; i < nLen; i++) {
-						if ((byte) bStr[tStart + i] >= 0x80) {
+						if (bStr[tStart + i] >= 0x80) {
 							i++;
 						}
 					}
@@ -822,11 +817,11 @@ public class Util
 	{
 		if(_param == null)		return null;
 		
-		Encoding utf8 = Encoding.GetEncoding("utf-16");		//utnicode
+		Encoding utf16 = Encoding.GetEncoding("utf-16");		//utnicode
 		
-		byte[] encodedBytes = utf8.GetBytes(_param);
+		byte[] encodedBytes = utf16.GetBytes(_param);
 		
-		return utf8.GetString(encodedBytes);
+		return utf16.GetString(encodedBytes);
 	}
 
 	private static Dictionary<string, string> m_response_data = new Dictionary<string, string>();
@@ -973,7 +968,7 @@ public class Util
 	}
 
 	public static Vector2 GetDistanceWithAngle(float angle, float distance) {
-		return (new Vector2(distance * Mathf.Cos((float)angle), distance * Mathf.Sin((float)angle)));
+		return (new Vector2(distance * Mathf.Cos(angle), distance * Mathf.Sin(angle)));
 	}
 
 	private static float getAngle(float x1, float y1, float x2, float y2) {

@@ -357,12 +357,12 @@ public class GameLayer : UI_Singleton<GameLayer>
         // 차 오브젝트 생성
         if (car)
         {
-            CarObject temp = getCacheCarObject();
-            if (temp)
+            CarObject carObject = getCacheCarObject();
+            if (carObject)
             {
-                temp.Play(m_selectTrackObject, car, GetCarSprite(car.Data.IngameSpriteName));
-                temp.OnGoalinCallback = (int goalCount) => finishTrack(temp);
-                temp.BezierFollow.SetGoalInAction(temp.OnGoalinCallback, 0, .5f);
+                carObject.Play(m_selectTrackObject, car, GetCarSprite(car.Data.IngameSpriteName));
+                carObject.OnGoalinCallback = (int goalCount) => finishTrack(carObject);
+                carObject.BezierFollow.SetGoalInAction(carObject.OnGoalinCallback, 0, .5f);
                 m_playCarCount++;
 
                 updateTrackSlotCount();
@@ -488,53 +488,53 @@ public class GameLayer : UI_Singleton<GameLayer>
     /// </summary>
     public void CheckTeamBuff()
     {
-        Dictionary<int, int> zzTeamCount = new Dictionary<int, int>();
-        Dictionary<int, int> zzCharacterCount = new Dictionary<int, int>();
+        Dictionary<int, int> teamCount = new Dictionary<int, int>();
+        Dictionary<int, int> characterCount = new Dictionary<int, int>();
 
         for (int i = 0; i < m_carObjects.Count; i++)
         {
             if (m_carObjects[i].Status == global::CommonStatus.Play)
             {
-                int zzCharacterID = m_carObjects[i].Car.Data.CharacterID;
-                if (zzCharacterCount.ContainsKey(zzCharacterID))
+                int characterID = m_carObjects[i].Car.Data.CharacterID;
+                if (characterCount.ContainsKey(characterID))
                 {
-                    zzCharacterCount[zzCharacterID]++;
+                    characterCount[characterID]++;
                 }
                 else
                 {
-                    zzCharacterCount.Add(zzCharacterID, 1);
+                    characterCount.Add(characterID, 1);
                 }
 
-                int zzTeamType = m_carObjects[i].Car.Data.TeamID;
-                if (zzTeamCount.ContainsKey(zzTeamType))
+                int teamID = m_carObjects[i].Car.Data.TeamID;
+                if (teamCount.ContainsKey(teamID))
                 {
-                    zzTeamCount[zzTeamType]++;
+                    teamCount[teamID]++;
                 }
                 else
                 {
-                    zzTeamCount.Add(zzTeamType, 1);
+                    teamCount.Add(teamID, 1);
                 }
             }
         }
 
-        Dictionary<int, bool> zzValidTeam = new Dictionary<int, bool>();
+        Dictionary<int, bool> validTeams = new Dictionary<int, bool>();
         for (int i = 0; i < TeamTable.Datas.Count; i++)
         {
-            TeamData zzTeamdata = TeamTable.Datas[i];
+            TeamData teamData = TeamTable.Datas[i];
 
-            int zzMatchCount = 0;
+            int matchCount = 0;
 
-            for (int j = 0; j < zzTeamdata.TeamCharacterIDs.Length; j++)
+            for (int j = 0; j < teamData.TeamCharacterIDs.Length; j++)
             {
-                if (zzCharacterCount.ContainsKey(zzTeamdata.TeamCharacterIDs[j]))
+                if (characterCount.ContainsKey(teamData.TeamCharacterIDs[j]))
                 {
-                    zzMatchCount++;
+                    matchCount++;
                 }
             }
 
-            if (2 <= zzMatchCount)
+            if (2 <= matchCount)
             {
-                zzValidTeam.Add(zzTeamdata.id, true);
+                validTeams.Add(teamData.id, true);
             }
         }
 
@@ -550,11 +550,11 @@ public class GameLayer : UI_Singleton<GameLayer>
   
         TeamBuffManager.Instance.Clear();
 
-        foreach (KeyValuePair<int, bool> zzTeam in zzValidTeam)
+        foreach (KeyValuePair<int, bool> team in validTeams)
         {
-            if (zzTeamCount.ContainsKey(zzTeam.Key))
+            if (teamCount.ContainsKey(team.Key))
             {
-                TeamBuffManager.Instance.ProcessingData(zzTeam.Key, zzTeamCount[zzTeam.Key]);
+                TeamBuffManager.Instance.ProcessingData(team.Key, teamCount[team.Key]);
             }
         }
 
@@ -562,9 +562,9 @@ public class GameLayer : UI_Singleton<GameLayer>
         {
             if (m_carObjects[i].Status == global::CommonStatus.Play)
             {
-                if (zzTeamCount.ContainsKey(m_carObjects[i].Car.Data.TeamID))
+                if (teamCount.ContainsKey(m_carObjects[i].Car.Data.TeamID))
                 {
-                    m_carObjects[i].Car.EqualsTeamCarCount = zzTeamCount[m_carObjects[i].Car.Data.TeamID];
+                    m_carObjects[i].Car.EqualsTeamCarCount = teamCount[m_carObjects[i].Car.Data.TeamID];
                 }
             }
         }

@@ -15,12 +15,12 @@ public class StartingPointUI : RHMonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D other)
     {
-        CarObject componentInParent = other.GetComponent<CarObject>();
-        if (componentInParent != null)
+        CarObject carObject = other.GetComponent<CarObject>();
+        if (carObject != null)
         {
-            if (!componentInParent.IsStart)
+            if (!carObject.IsStart)
             {
-                Car car = componentInParent ? componentInParent.Car : null;
+                Car car = carObject ? carObject.Car : null;
                 if (car != null)
                 {
                     if (MRUser.Scene == Scene.TimeAttackGame || DH_Singleton<MRUser>.Instance.EffectEnabled && 0.4f > UnityEngine.Random.value)
@@ -36,7 +36,7 @@ public class StartingPointUI : RHMonoBehaviour
                         {
                             if (!car.isActiveSkill && skill.SkillType == SkillType.Warp && skill.CheckRate())
                             {
-                                componentInParent.StartSkill();
+                                carObject.StartSkill();
                             }
                         }
                         else
@@ -48,7 +48,7 @@ public class StartingPointUI : RHMonoBehaviour
                                     case SkillType.TransformationBall:
                                         if (car.SkillCountDown())
                                         {
-                                            componentInParent.EndSkill(true);
+                                            carObject.EndSkill(true);
                                             if (UnityEngine.Random.value < skill.IncreaseRate)
                                             {
                                                 MRUtil.ShowTrackEffect(TrackEffectType.StrikeEffect, cacheTransform.position);
@@ -63,7 +63,7 @@ public class StartingPointUI : RHMonoBehaviour
                                     case SkillType.CloneTechnique:
                                         if (car.SkillCountDown())
                                         {
-                                            componentInParent.EndSkill(true);
+                                            carObject.EndSkill(true);
                                             SoundManager.instance.PlaySound(SoundManager.SoundType.effect, "skill_gold");
                                         }
                                         break;
@@ -74,21 +74,21 @@ public class StartingPointUI : RHMonoBehaviour
                                     case SkillType.Dragon:
                                         if (car.SkillCountDown())
                                         {
-                                            componentInParent.EndSkill(true);
+                                            carObject.EndSkill(true);
                                         }
                                         break;
                                 }
                             }
-                            else if (!componentInParent.FinishLap && (skill.SkillType == SkillType.None || skill.SkillType == SkillType.CloneTechnique || skill.SkillType == SkillType.TransformationBall || skill.SkillType == SkillType.Dragon) && skill.CheckRate())
+                            else if (!carObject.FinishLap && (skill.SkillType == SkillType.None || skill.SkillType == SkillType.CloneTechnique || skill.SkillType == SkillType.TransformationBall || skill.SkillType == SkillType.Dragon) && skill.CheckRate())
                             {
-                                componentInParent.StartSkill();
+                                carObject.StartSkill();
                             }
                         }
                     }
                 }
             }
 
-            componentInParent.DidStart();
+            carObject.DidStart();
         }
     }
 
@@ -111,7 +111,7 @@ public class StartingPointUI : RHMonoBehaviour
         if (m_countTrans)
         {
             Vector3 localPosition = m_countTrans.localPosition;
-            localPosition.y = (float)num * 0.5f * 0.28f - 0.14f + 0.385f;
+            localPosition.y = num * 0.5f * 0.28f - 0.14f + 0.385f;
             m_countTrans.localPosition = localPosition;
         }
         if (m_countTextMesh)

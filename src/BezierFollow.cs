@@ -15,7 +15,7 @@ public class BezierFollow : RHMonoBehaviour
 	private int routeToGo;      // A counter to count the number of the next curve
 	private float tParam;       // This is the t parameter, with a value 0-1
 
-	private Vector2 catPosition;
+	private Vector2 carPosition;
 	private bool coroutineAllowed;
 
 	private TrackObject m_trackObj;
@@ -112,8 +112,8 @@ public class BezierFollow : RHMonoBehaviour
 		Vector2 p2 = thisRoute.GetPosition (2);
 		Vector2 p3 = thisRoute.GetPosition (3);
 
-		catPosition = Mathf.Pow(1 - tParam, 3) * p0 + 3 * Mathf.Pow(1 - tParam, 2) * tParam * p1 + 3 * (1 - tParam) * Mathf.Pow(tParam, 2) * p2 + Mathf.Pow(tParam, 3) * p3;
-		cacheTransform.position = catPosition;
+		carPosition = Mathf.Pow(1 - tParam, 3) * p0 + 3 * Mathf.Pow(1 - tParam, 2) * tParam * p1 + 3 * (1 - tParam) * Mathf.Pow(tParam, 2) * p2 + Mathf.Pow(tParam, 3) * p3;
+		cacheTransform.position = carPosition;
 	}
 
 	private IEnumerator GoByTheRoute(int routeNumber)
@@ -161,15 +161,15 @@ public class BezierFollow : RHMonoBehaviour
 
 				tParam = Mathf.Min (tParam, 1f);
 
-				catPosition = Mathf.Pow (1 - tParam, 3) * p0 + 3 * Mathf.Pow (1 - tParam, 2) * tParam * p1 + 3 * (1 - tParam) * Mathf.Pow (tParam, 2) * p2 + Mathf.Pow (tParam, 3) * p3;
+				carPosition = Mathf.Pow (1 - tParam, 3) * p0 + 3 * Mathf.Pow (1 - tParam, 2) * tParam * p1 + 3 * (1 - tParam) * Mathf.Pow (tParam, 2) * p2 + Mathf.Pow (tParam, 3) * p3;
 
 				if (!isStart) {
-					float angle = Util.GetAngle (cacheTransform.position, catPosition);
+					float angle = Util.GetAngle (cacheTransform.position, carPosition);
 					Vector3 t = Vector3.zero;
 					t.z = angle - 90f;
 					cacheTransform.rotation = Quaternion.Euler(t);
 				}
-				cacheTransform.position = catPosition;
+				cacheTransform.position = carPosition;
 
 				if (OnChangePosition != null) {
 					OnChangePosition ();

@@ -163,7 +163,7 @@ public class PvpGameLayer : MonoBehaviour
 			{
 				checkRank();
 
-				checkStringLineSkill(carObject);
+				checkStartLineSkill(carObject);
 
 				if(my)
 				{
@@ -671,7 +671,7 @@ public class PvpGameLayer : MonoBehaviour
 
 	#region Car Object Function
 
-	void checkStringLineSkill(CarObject carObject)
+	void checkStartLineSkill(CarObject carObject)
 	{
 		if(carObject)
 		{

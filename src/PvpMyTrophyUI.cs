@@ -5,16 +5,16 @@ public class PvpMyTrophyUI : MonoBehaviour {
 
     void OnEnable()
     {
-        PvpManager.OnChangePvpScore += MRUser_OnChangePvpScore;
-        MRUser_OnChangePvpScore();
+        PvpManager.OnChangePvpScore += PvpManager_OnChangePvpScore;
+        PvpManager_OnChangePvpScore();
     }
 
     void OnDisable()
     {
-        PvpManager.OnChangePvpScore -= MRUser_OnChangePvpScore;
+        PvpManager.OnChangePvpScore -= PvpManager_OnChangePvpScore;
     }
 
-    void MRUser_OnChangePvpScore()
+    void PvpManager_OnChangePvpScore()
     {
         if(m_label)
         {

@@ -137,8 +137,8 @@ public class Track : Nullable
 			{
 				PayTrackSlotCount++;
 
-				DH_Singleton<QuestManager>.Instance.AddQuestValue(QuestType.TrackUpgradeSlot, 1, (int)Data.id);
-				DH_Singleton<AchievementManager>.Instance.AddAchievementValue(AchievementType.TrackUpgradeSlot, 1, (int)Data.id);
+				DH_Singleton<QuestManager>.Instance.AddQuestValue(QuestType.TrackUpgradeSlot, 1, Data.id);
+				DH_Singleton<AchievementManager>.Instance.AddAchievementValue(AchievementType.TrackUpgradeSlot, 1, Data.id);
 			}
 			else
 			{
@@ -196,8 +196,8 @@ public class Track : Nullable
 
 			DH_Singleton<TrackManager>.Instance.SaveTrackData();
 
-			DH_Singleton<QuestManager>.Instance.AddQuestValue(QuestType.TrackUpgradeGold, 1, (int)Data.id);
-			DH_Singleton<AchievementManager>.Instance.AddAchievementValue(AchievementType.TrackUpgradeGold, 1, (int)Data.id);
+			DH_Singleton<QuestManager>.Instance.AddQuestValue(QuestType.TrackUpgradeGold, 1, Data.id);
+			DH_Singleton<AchievementManager>.Instance.AddAchievementValue(AchievementType.TrackUpgradeGold, 1, Data.id);
 
 			return true;
 		}
@@ -224,8 +224,8 @@ public class Track : Nullable
 
 			DH_Singleton<TrackManager>.Instance.SaveTrackData();
 
-			DH_Singleton<QuestManager>.Instance.AddQuestValue(QuestType.TrackUpgradeTeamBadge, 1, (int)Data.id);
-			DH_Singleton<AchievementManager>.Instance.AddAchievementValue(AchievementType.TrackUpgradeTeamBadge, 1, (int)Data.id);
+			DH_Singleton<QuestManager>.Instance.AddQuestValue(QuestType.TrackUpgradeTeamBadge, 1, Data.id);
+			DH_Singleton<AchievementManager>.Instance.AddAchievementValue(AchievementType.TrackUpgradeTeamBadge, 1, Data.id);
 
 			return true;
 		}

@@ -80,7 +80,7 @@ public class TimeAttackResultSuccessPopup : PopupUI
 					var cell = Util.CreateObject<PlayerLevelUpCell>(m_grid.cacheTransform, m_grid.scrollViewItem);
 					if (cell)
 					{
-						cell.Show(resultList.List[i].RewardType, resultList.List[i].ID, resultList.List[i].Value, (float)(0.2f + 0.1f * i));
+						cell.Show(resultList.List[i].RewardType, resultList.List[i].ID, resultList.List[i].Value, 0.2f + 0.1f * i);
 					}
 				}
 

@@ -232,36 +232,36 @@ public class TimeAttackStartPopup : PopupUI
 
 	void setTrack(TimeAttackLeagueData data)
 	{
-		var data2 = BaseTrackTable.GetData(data.TimeAttackTrackID);
-		if (data2)
+		var baseTrackData = BaseTrackTable.GetData(data.TimeAttackTrackID);
+		if (baseTrackData)
 		{
 			if (m_trackNameEngLabel)
-				m_trackNameEngLabel.text = string.Format("{0}", data2.name_eng);
+				m_trackNameEngLabel.text = string.Format("{0}", baseTrackData.name_eng);
 
 			if (m_trackNameKorLabel)
 			{
 				m_trackNameKorLabel.cachedGameObject.SetActive(LangPack.langCode != LangPack.LangCode.en);
-				m_trackNameKorLabel.text = string.Format("{0}", data2.name);
+				m_trackNameKorLabel.text = string.Format("{0}", baseTrackData.name);
 			}
 
 			if (m_nameAlign)
 				m_nameAlign.Set();
 
 			if (m_trackPreviewNameEngLabel)
-				m_trackPreviewNameEngLabel.text = string.Format("{0}", data2.name_eng);
+				m_trackPreviewNameEngLabel.text = string.Format("{0}", baseTrackData.name_eng);
 
 			if (m_trackPreviewNameKorLabel)
 			{
 				m_trackPreviewNameKorLabel.cachedGameObject.SetActive(LangPack.langCode != LangPack.LangCode.en);
-				m_trackPreviewNameKorLabel.text = string.Format("{0}", data2.name);
+				m_trackPreviewNameKorLabel.text = string.Format("{0}", baseTrackData.name);
 			}
 
-			Util.SetUITexture(m_trackPreviewTexture, "Track", data2.ImageFileName);
+			Util.SetUITexture(m_trackPreviewTexture, "Track", baseTrackData.ImageFileName);
 
-			Util.SetUISpriteFileName(m_trackResistanceIconSprite, data2.TrackResistanceIconName);
+			Util.SetUISpriteFileName(m_trackResistanceIconSprite, baseTrackData.TrackResistanceIconName);
 
 			if (m_trackResistanceNameLabel)
-				m_trackResistanceNameLabel.text = LangPack.Get(string.Format("TrackElemental_{0}", data2.Elemental));
+				m_trackResistanceNameLabel.text = LangPack.Get(string.Format("TrackElemental_{0}", baseTrackData.Elemental));
 
 			if (m_trackResistanceContentLabel)
 			{

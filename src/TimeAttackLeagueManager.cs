@@ -185,8 +185,8 @@ public class TimeAttackLeagueManager : DH_Singleton<TimeAttackLeagueManager>
 			List<object> jsonList = Json.Deserialize (json) as List<object>;
 			foreach (Dictionary<string, object> pair in jsonList)
 			{
-				TimeAttackLeagueStorage od = new TimeAttackLeagueStorage(pair);
-				m_timeAttacks.Add (od.id, od);
+				TimeAttackLeagueStorage storage = new TimeAttackLeagueStorage(pair);
+				m_timeAttacks.Add (storage.id, storage);
 			}
 		}
 	}

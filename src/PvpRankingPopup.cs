@@ -20,8 +20,7 @@ public class PvpRankingPopup : PopupUI {
 
     public int OnGetItemCount()
     {
-        int count = DH_Singleton<PvpManager>.Instance.Ranking.Count;
-        return count;
+        return DH_Singleton<PvpManager>.Instance.Ranking.Count;
     }
 
     //init data

@@ -131,7 +131,7 @@ public class SpeedUpPopup : PopupUI
         if (!valid)
         {
             TimeSpan rem_time = DH_Singleton<MRUser>.Instance.SpeedUpEndTime - DateTime.Now;
-            int result_sec = Mathf.CeilToInt((float)((int)rem_time.TotalSeconds - (Config.SPEED_UP_SEC * (Config.MAX_SPEED_UP_COUNT - 1))));
+            int result_sec = Mathf.CeilToInt((int)rem_time.TotalSeconds - (Config.SPEED_UP_SEC * (Config.MAX_SPEED_UP_COUNT - 1)));
             Debug.Log(string.Format("speedup invoke: {0}", result_sec));
             Invoke(nameof(Refresh), result_sec);
         }

@@ -532,7 +532,7 @@ public class GameLayer : UI_Singleton<GameLayer>
                 }
             }
 
-            if (2 <= matchCount)
+            if (Config.TEAMBUFF_ACTIVE_CAR_COUNT <= matchCount)
             {
                 validTeams.Add(teamData.id, true);
             }

@@ -307,7 +307,7 @@ public class TimeAttackStartPopup : PopupUI
 					++power;
 			}
 
-			if (2 <= power)
+			if (Config.TEAMBUFF_ACTIVE_CAR_COUNT <= power)
 			{
 				validTeamBuffTID.Add(teamData.id, true);
 

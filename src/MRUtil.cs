@@ -842,20 +842,20 @@ public class MRUtil
         for (int i = 0; i < TeamTable.Datas.Count; ++i)
         {
             TeamData d = TeamTable.Datas[i];
-            int v_matchCount = 0;
+            int matchCount = 0;
             for (int j = 0; j < d.TeamCharacterIDs.Length; ++j)
             {
                 if (CharacterCarCounts.ContainsKey(d.TeamCharacterIDs[j]))
                 {
-                    v_matchCount += 1;
+                    matchCount += 1;
                 }
             }
-            if (2 <= v_matchCount)
+            if (Config.TEAMBUFF_ACTIVE_CAR_COUNT <= matchCount)
             {
                 VaildTeam.Add(d.id, true);
                 TeamBuff Data = DH_Singleton<TeamBuffManager>.Instance.GetTeamBuff(d.id);
                 result = new TeamBuff(TeamTable.GetData(d.id), my && Data ? Data.EnchantLevel : 0);
-                result.SetSkillData(v_matchCount);
+                result.SetSkillData(matchCount);
                 break;
             }
         }
@@ -1001,19 +1001,19 @@ public class MRUtil
             for (int i = 0; i < TeamTable.Datas.Count; ++i)
             {
                 TeamData d = TeamTable.Datas[i];
-                int v_matchCount = 0;
+                int matchCount = 0;
                 for (int j = 0; j < d.TeamCharacterIDs.Length; ++j)
                 {
                     if (charaIDs.Contains(d.TeamCharacterIDs[j]))
                     {
-                        v_matchCount += 1;
+                        matchCount += 1;
                     }
                 }
-                if (2 <= v_matchCount)
+                if (Config.TEAMBUFF_ACTIVE_CAR_COUNT <= matchCount)
                 {
                     VaildTeam.Add(d.id, true);
                     TeamBuff tmp = new TeamBuff(TeamTable.GetData(d.id), data.TeamUpgradeLevel);
-                    tmp.SetSkillData(v_matchCount);
+                    tmp.SetSkillData(matchCount);
                     if (tmp)
                     {
                         outPvpInfo.Add("TeamBuff", tmp.getSaveData(true));

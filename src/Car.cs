@@ -118,7 +118,7 @@ public class Car : Nullable
         }
     }
 
-    public float BaseSpeed { get { return (int)Data.CarStatsType == (int)CarStatsType.Fixation ? Data.BaseSpeed : (m_carStatData ? m_carStatData.GetBaseSpeed(StatGrade) : 0f); } }
+    public float BaseSpeed { get { return Data.CarStatsType == CarStatsType.Fixation ? Data.BaseSpeed : (m_carStatData ? m_carStatData.GetBaseSpeed(StatGrade) : 0f); } }
 
     /// <summary>
     /// 코너델타타임
@@ -148,7 +148,7 @@ public class Car : Nullable
         }
     }
 
-    public float BaseCornering { get { return (int)Data.CarStatsType == (int)CarStatsType.Fixation ? Data.BaseCornering : (m_carStatData ? m_carStatData.GetBaseCornering(StatGrade) : 0f); } }
+    public float BaseCornering { get { return Data.CarStatsType == CarStatsType.Fixation ? Data.BaseCornering : (m_carStatData ? m_carStatData.GetBaseCornering(StatGrade) : 0f); } }
 
     /// <summary>
     /// 시작 가속
@@ -178,7 +178,7 @@ public class Car : Nullable
         }
     }
 
-    public float BaseGear { get { return (int)Data.CarStatsType == (int)CarStatsType.Fixation ? Data.BaseGear : (m_carStatData ? m_carStatData.GetBaseGear(StatGrade) : 0f); } }
+    public float BaseGear { get { return Data.CarStatsType == CarStatsType.Fixation ? Data.BaseGear : (m_carStatData ? m_carStatData.GetBaseGear(StatGrade) : 0f); } }
 
     public int Gold
     {
@@ -197,7 +197,7 @@ public class Car : Nullable
         }
     }
 
-    public int BaseGold { get { return (int)Data.CarStatsType == (int)CarStatsType.Fixation ? Data.BaseGold : (int)(m_carStatData ? m_carStatData.GetBaseGold(StatGrade) : 0f); } }
+    public int BaseGold { get { return Data.CarStatsType == CarStatsType.Fixation ? Data.BaseGold : (int)(m_carStatData ? m_carStatData.GetBaseGold(StatGrade) : 0f); } }
 
     public int SlotIndex { get; protected set; }
 

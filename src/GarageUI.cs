@@ -250,10 +250,10 @@ public class GarageUI : UI_Singleton<GarageUI>
 		}
 	}
 
-	public Car MergeCar(CarSlot slot1, CarSlot car2, bool isAuto = false)
+	public Car MergeCar(CarSlot slot1, CarSlot slot2, bool isAuto = false)
 	{
 		if (PlayerPrefs.GetInt (Config.SAVE_FIRST_MERGE_NIGHTMARE_CAR_KEY, 0) == 0
-			&& slot1.car.Data.TeamID == Config.CONST_NIGHTMARE_TEAM_ID && car2.car.Data.TeamID == Config.CONST_NIGHTMARE_TEAM_ID) {
+			&& slot1.car.Data.TeamID == Config.CONST_NIGHTMARE_TEAM_ID && slot2.car.Data.TeamID == Config.CONST_NIGHTMARE_TEAM_ID) {
 			PlayerPrefs.SetInt(Config.SAVE_FIRST_MERGE_NIGHTMARE_CAR_KEY, 1);
 			FaqDetailPopupData popData = new FaqDetailPopupData(FaqTable.GetData(19));
 			PopupUI.ShowPopup(PopupType.FaqDetailPopup, popData, null, null, true);
@@ -261,7 +261,7 @@ public class GarageUI : UI_Singleton<GarageUI>
 		}
 
 		bool upgrade;
-		Car car = DH_Singleton<CarManager>.Instance.MergeCar(slot1.car, car2.car, isAuto, out upgrade);
+		Car car = DH_Singleton<CarManager>.Instance.MergeCar(slot1.car, slot2.car, isAuto, out upgrade);
 		if( car )
 		{
 			if( slot1.car.Data.Type == car.Data.Type )
@@ -289,7 +289,7 @@ public class GarageUI : UI_Singleton<GarageUI>
 				slot1.ShowAlert(LangPack.Get("SelfAlertAutoMerge"));
 			}
 
-			car2.Clear();
+			slot2.Clear();
 
 			SoundManager.instance.PlaySound(SoundManager.SoundType.effect, "merge_1", false);
 

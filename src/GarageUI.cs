@@ -294,7 +294,7 @@ public class GarageUI : UI_Singleton<GarageUI>
 			SoundManager.instance.PlaySound(SoundManager.SoundType.effect, "merge_1", false);
 
 			DH_Singleton<RecordManager>.Instance.Add(RecordType.FusionCar, 1);
-			DH_Singleton<QuestManager>.Instance.AddQuestValue(QuestType.CarFusion, 1, (int)car.Data.id);
+			DH_Singleton<QuestManager>.Instance.AddQuestValue(QuestType.CarFusion, 1, car.Data.id);
 			DH_Singleton<AchievementManager>.Instance.AddAchievementValue(AchievementType.CarFusion, 1, 0);
 
 			UIRoot.Broadcast("RefreshDropCarBox");

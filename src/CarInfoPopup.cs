@@ -43,7 +43,7 @@ public class CarInfoPopup : PopupUI
 		base.OnDestroy ();
 		if (m_data != null && m_data.isViewUnlockUI) {
 			UnlockCarInfoPopupData popupData = new UnlockCarInfoPopupData (m_data.Car != null && m_data.Car.Data != null ? m_data.Car.Data : m_data.CarData);
-			PopupUI popupUI = PopupUI.ShowPopup (popupData.cardata != null && popupData.cardata.TeamID == 5 ? PopupType.UnlockCarInfoLimitedPopup : PopupType.UnlockCarInfoPopup, popupData, null, null, true);
+			PopupUI popupUI = PopupUI.ShowPopup (popupData.cardata != null && popupData.cardata.TeamID == Config.CONST_NIGHTMARE_TEAM_ID ? PopupType.UnlockCarInfoLimitedPopup : PopupType.UnlockCarInfoPopup, popupData, null, null, true);
 			popupUI.onDestoryCallback = delegate {
 				MRUtil.ShowTimeAttackOpenPopup ();
 				MRUtil.ShowPvpOpenPopup ();

@@ -44,7 +44,7 @@ public class EventShopLayer : ShopLayer
 	{
 		if (m_nightmareGachaShopData && m_nightmareGachaShopData.priceType == PriceType.TeamBadge)
 		{
-			if (CarManager.Instance.GetEmptySlot(GarageType.Rare, 5, true) == -1)
+			if (CarManager.Instance.GetEmptySlot(GarageType.Rare, Config.CONST_NIGHTMARE_TEAM_ID, true) == -1)
 			{
 				AlertManager.Instance.Show(AlertType.Warning, LangPack.Get(("AlertWarningRareGarageSlot")));
 				return;
@@ -56,7 +56,7 @@ public class EventShopLayer : ShopLayer
 				
 				PlayerPrefs.SetInt(Config.SAVE_PURCHASE_NIGHTMARE_GACHA_COUNT_KEY, PlayerPrefs.GetInt(Config.SAVE_PURCHASE_NIGHTMARE_GACHA_COUNT_KEY, 0) + 1);
 
-				bool isFirst = !CharacterManager.Instance.IsTeamCharacers(TeamTable.GetData(5));
+				bool isFirst = !CharacterManager.Instance.IsTeamCharacers(TeamTable.GetData(Config.CONST_NIGHTMARE_TEAM_ID));
 				List<RewardResult> gainCarList = MRUtil.ReceiveRewardPool(m_nightmareGachaShopData.RewardPoolData, 1);	
 				for (int i = 0; i < gainCarList.Count; i++)
 				{

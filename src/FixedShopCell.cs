@@ -27,13 +27,13 @@ public class FixedShopCell : MonoBehaviour
 	{
 		if(m_shopData)
 		{
-			if(DH_Singleton<CarManager>.Instance.GetEmptySlot(GarageType.Rare, 5, true, true) != -1)
+			if(DH_Singleton<CarManager>.Instance.GetEmptySlot(GarageType.Rare, Config.CONST_NIGHTMARE_TEAM_ID, true, true) != -1)
 			{
 				if(m_shopData.priceType == PriceType.Gem)
 				{
 					if(Wealth.Instance.Use(WealthType.Gem, m_shopData.PriceTargetID, m_shopData.Price))
 					{
-						bool isFirst = DH_Singleton<CharacterManager>.Instance.IsTeamCharacers(TeamTable.GetData(5)) == false;
+						bool isFirst = DH_Singleton<CharacterManager>.Instance.IsTeamCharacers(TeamTable.GetData(Config.CONST_NIGHTMARE_TEAM_ID)) == false;
 						List<RewardResult> rewardResults = MRUtil.ReceiveRewardPool(m_shopData.RewardPoolData, 1, 0);
 
 						for(int i = 0; i < rewardResults.Count; i++)

@@ -255,7 +255,7 @@ public class SelectMinicarUI : RHMonoBehaviour
 				}
 			}
 
-			if (count >= 2)
+			if (count >= Config.TEAMBUFF_ACTIVE_CAR_COUNT)
 			{
 				checkDictionary.Add(teamData.id, true);
 				TeamBuff check = DH_Singleton<TeamBuffManager>.Instance.GetTeamBuff(teamData.id);

@@ -76,7 +76,7 @@ public class TeamBuff : Nullable
 			if (m_skillType == SkillType.None)
 				m_skillType = this.TeamData.SkillType;
 
-			m_skill = new Skill(m_skillType, this.Value + this.TeamData.AdditionalTeamBuffValue * (cnt - 2), 0, 1);
+			m_skill = new Skill(m_skillType, this.Value + this.TeamData.AdditionalTeamBuffValue * (cnt - Config.TEAMBUFF_ACTIVE_CAR_COUNT), 0, 1);
 		}
 	}
 

@@ -213,7 +213,7 @@ public class SelectMinicarUI : RHMonoBehaviour
 	{
 		//갯수세기
 		TeamBuff t = null;
-		Dictionary<int, int> teamIDAndCharID = new Dictionary<int, int>();
+		Dictionary<int, int> teamIDAndCards = new Dictionary<int, int>();
 		Dictionary<int, int> cheracterIDAndCards = new Dictionary<int, int>();
 
 		foreach (KeyValuePair<int, Car> pair in m_selectDeckCars)
@@ -231,13 +231,13 @@ public class SelectMinicarUI : RHMonoBehaviour
 				}
 
 				int teamID = pair.Value.Data.TeamID;
-				if (teamIDAndCharID.ContainsKey(teamID))
+				if (teamIDAndCards.ContainsKey(teamID))
 				{
-					teamIDAndCharID[teamID]++;
+					teamIDAndCards[teamID]++;
 				}
 				else
 				{
-					teamIDAndCharID.Add(teamID, 1);
+					teamIDAndCards.Add(teamID, 1);
 				}
 			}
 		}

@@ -345,9 +345,9 @@ public class CarSlot : DragSpot
 		{			
 			if(m_carSprite)
 			{
-				Color m_color = m_carSprite.color;
-				m_color.a = 0.6f;
-				m_carSprite.color = m_color;
+				Color color = m_carSprite.color;
+				color.a = 0.6f;
+				m_carSprite.color = color;
 			}
 
 			UI_Singleton<DragManager>.Instance.ShowDragObject(this);

@@ -166,8 +166,7 @@ public class CarBoxManager : DH_Singleton<CarBoxManager>
         SaveCarBoxData();
         if (box && box.Data)
         {
-            Car item = DH_Singleton<CarManager>.Instance.AddCar(box.Data.RandomRewradCarID(), box.SlotIndex);
-            return item;
+            return DH_Singleton<CarManager>.Instance.AddCar(box.Data.RandomRewradCarID(), box.SlotIndex);
         }
         return null;
     }
